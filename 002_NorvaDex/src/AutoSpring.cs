@@ -1,0 +1,51 @@
+using UnityEngine;
+
+public class AutoSpring : MonoBehaviour
+{
+
+    Transform trans;
+
+    float MaxLength;
+    float MinLength;
+
+    public Vector3 MaxPosition;
+    public Vector3 MinPosition;
+
+    bool isExpend = true; // true 为弹出，false为收缩
+
+    Vector3 velocity = Vector3.zero;
+    public float smoothTime = 0.2f;
+    public bool isLocal = true;
+
+    // Use this for initialization
+    void Start()
+    {
+        trans = transform;
+        MaxLength = Vector3.SqrMagnitude(MaxPosition);
+        // Only squared distances from the local origin are kept, not the positions.
+        MinLength = Vector3.SqrMagnitude(MinPosition);
+    }
+
+    void FixedUpdate()
+    {
+        if (isExpend)
+        {
+            trans.localPosition = Vector3.SmoothDamp(trans.localPosition, MaxPosition, ref velocity, smoothTime);
+            
+            // The turn is checked on squared length, so the direction of the path is ignored. The
+            // 0.001 margin is in squared units.
+            if (Vector3.SqrMagnitude(trans.localPosition) - MaxLength >= -0.001f)
+            {
+                isExpend = false;
+            }
+        }
+        else
+        {
+            trans.localPosition = Vector3.SmoothDamp(trans.localPosition, MinPosition, ref velocity, smoothTime);
+            if (Vector3.SqrMagnitude(trans.localPosition) - MinLength <= 0.001f)
+            {
+                isExpend = true;
+            }
+        }
+    }
+}

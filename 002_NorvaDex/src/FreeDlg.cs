@@ -1,0 +1,39 @@
+using NorvaDex.Patterns;
+using NorvaDex.Utils;
+using UnityEngine;
+
+public class FreeDlg:BasePopupUI {
+    public override void Show() {
+        base.Show();
+        transform.Find ("RateBtn").gameObject.SetActive (!LocalDB.gameRated);
+    }
+
+
+    public void OnClick(){
+        Facade.Instance.SendNotification (NotifyID.SFX, Global.AU_MAIN.click);
+        GameObject go = UICamera.lastHit.collider.gameObject;
+        switch (go.name) {
+		case "backBtn":
+			Hide ();
+			break;
+		case "WatchBtn":
+			Global.getFreeCoin (delegate(int gold) {
+				if(gold > 0){
+					LocalDB.gold += 500;
+					LocalDB.save ();
+					SelectCarDlg.Instance.RefreshGold ();
+				}
+
+			});
+			break;
+		case "RateBtn":
+			RiseSdk.Instance.Rate ();
+			LocalDB.gold += 3000;
+			LocalDB.updateGameRated (true);
+			LocalDB.save ();
+			SelectCarDlg.Instance.RefreshGold ();
+			transform.Find ("RateBtn").gameObject.SetActive (false);
+			break;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+public enum GoLoopType
+{
+	/// <summary>
+	/// RestartFromBeginning is 0, so it is the default loop style.
+	/// </summary>
+	RestartFromBeginning,
+	PingPong
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using NorvaDex.Interfaces;
+using NorvaDex.Patterns;
+
+public class HelpDlg : BaseUI
+{
+	void OnClick ()
+	{
+		Facade.Instance.SendNotification ((int)Game.GameEvent.PlayAudio, Global.AU_MAIN.click);
+
+		// Reads the object hit by the latest UI tap to find which button was pressed.
+		GameObject obj = UICamera.lastHit.collider.gameObject;
+		if (obj.name.Equals ("backBtn")) {
+			Facade.Instance.SendNotification ((int)Game.GameEvent.ExitGame);
+			Hide ();
+		}
+	}
+
+	protected override void _OnBackCommand ()
+	{
+		base._OnBackCommand ();
+
+		// Back key both hides the help screen and sends ExitGame, like backBtn.
+		Facade.Instance.SendNotification ((int)Game.GameEvent.ExitGame);
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace NorvaDex.AssetBundle
+{
+    /// <summary>
+    /// Declares no fields or methods.
+    /// </summary>
+    public class ExportAssetBundles
+    {
+    }
+}
