@@ -516,7 +516,7 @@ abstract public class Car : DeObject
     /// 设置所在车道序号;
     /// </summary>
     /// <param name="idx"></param>
-    public void updateRoadIdx(int idx, bool resetPos)
+    public void updateRoadIdx(int idx, bool resetPos = false)
     {
         curRoadIdx = idx;
         // Cars sit half a lane toward the centre: for a positive CAR_ROAD_POS_IDX entry n the
@@ -530,7 +530,7 @@ abstract public class Car : DeObject
         }
         if (resetPos)
         {
-            SetX( (tempRoadId + roadPosIdxOffset)*Global.PER_ROAD_WIDTH, false);
+            SetX( (tempRoadId + roadPosIdxOffset)*Global.ROAD_PER_WIDTH, false);
         }
     }
 
@@ -552,7 +552,7 @@ abstract public class Car : DeObject
     /// <returns></returns>
     public float getCarRoadPosX()
     {
-        float tempPos = (Global.CAR_ROAD_POS_IDX[curRoadIdx] + roadPosIdxOffset) * Global.PER_ROAD_WIDTH;
+        float tempPos = (Global.CAR_ROAD_POS_IDX[curRoadIdx] + roadPosIdxOffset) * Global.ROAD_PER_WIDTH;
         return tempPos;
     }
 
@@ -708,7 +708,7 @@ abstract public class Car : DeObject
         int targetRoadIdx = 0;
         // Start distance is ten lane widths, larger than any lane gap, so the nearest lane always
         // wins.
-        float distance = Global.PER_ROAD_WIDTH * 10;
+        float distance = Global.ROAD_PER_WIDTH * 10;
         float tempDis = 0;
         float tempOffset = 0;
         for (int i = Global.CAR_ROAD_POS_IDX.Length - 1; i >= 0; i--)
@@ -722,7 +722,7 @@ abstract public class Car : DeObject
             {
                 tempOffset = 0.5f;
             }
-            tempDis = Mathf.Abs(pos.x - (Global.CAR_ROAD_POS_IDX[i] + tempOffset) * Global.PER_ROAD_WIDTH);
+            tempDis = Mathf.Abs(pos.x - (Global.CAR_ROAD_POS_IDX[i] + tempOffset) * Global.ROAD_PER_WIDTH);
             if (tempDis < distance)
             {
                 distance = tempDis;

@@ -68,7 +68,7 @@ public class CheckStation : MonoBehaviour {
             // it.
             if (Game.Instance.moveSpeed.z > Global.instance.safeSpeed)
             {
-                Game.Instance.state = Game.GM_STATE.Died;
+                Game.Instance.state = Game.ST_OVER;
             }
             recycle();
         }

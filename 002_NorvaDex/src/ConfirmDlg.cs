@@ -44,7 +44,7 @@ public class ConfirmDlg : BasePopupUI
 	/// <param name="obj">Object.</param>
 	public virtual void OnBtnClick (GameObject obj)
 	{
-		Facade.Instance.SendNotification ((int)Game.GameEvent.PlayAudio, Global.AU_MAIN.click);
+		Facade.Instance.SendNotification (Notifications.PLAY_SOUND, Global.AU_MAIN.click);
 
 		switch (obj.name) {
 		case "ComfirmBtn":

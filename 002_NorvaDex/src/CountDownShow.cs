@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using NorvaDex.Interfaces;
 using NorvaDex.Patterns;
-using NorvaDex.Fsm;
 using NorvaDex.Utils;
 
 public class CountDownShow : BasePopupUI
@@ -44,7 +43,7 @@ public class CountDownShow : BasePopupUI
 
 		// Finishing the countdown either starts the game or resumes after an ad.
 		if (!Game.Instance.isWatchAdResume) {
-			Facade.Instance.SendNotification ((int)Game.GameEvent.GameStart);
+			Facade.Instance.SendNotification (Notifications.START_GAME);
 		} else if (Game.Instance.isWatchAdResume) {
 			Game.Instance.WatchAdEnd ();
 		}
@@ -82,7 +81,7 @@ public class CountDownShow : BasePopupUI
 	/// </summary>
 	void ShowNum ()
 	{
-		Facade.Instance.SendNotification ((int)Game.GameEvent.PlayAudio, Global.AU_GAME.start);
+		Facade.Instance.SendNotification (Notifications.PLAY_SOUND, Global.AU_GAME.start);
 		startCountDown = false;
 		nums [idxNum].SetActive (true);
 

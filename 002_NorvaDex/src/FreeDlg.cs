@@ -10,7 +10,7 @@ public class FreeDlg:BasePopupUI {
 
 
     public void OnClick(){
-        Facade.Instance.SendNotification (NotifyID.SFX, Global.AU_MAIN.click);
+        Facade.Instance.SendNotification (Notifications.PLAY_SOUND, Global.AU_MAIN.click);
         GameObject go = UICamera.lastHit.collider.gameObject;
         switch (go.name) {
 		case "backBtn":

@@ -284,7 +284,7 @@ public class GameUI : MonoBehaviour {
 
 	public void OnClickPause(){
 		if(!Global.m_gamePause){
-			Facade.Instance.SendNotification(NotifyID.ShowGamePause);
+			Facade.Instance.SendNotification(Notifications.PAUSE_GAME);
 		}
 	}
 
@@ -400,7 +400,7 @@ public class GameUI : MonoBehaviour {
 		comboTipObj.SetActive (true);
 		comboTxt.text ="x" + curComboTimes;
 		comboBar.fillAmount=1;
-        Facade.Instance.SendNotification (NotifyID.SFX, Global.AU_GAME.passcar);
+        Facade.Instance.SendNotification (Notifications.PLAY_SOUND, Global.AU_GAME.passcar);
 		ShowAddScoreTxt (Game.Instance.mycarTrans.position.x, 10 * curComboTimes);
 		gold += 10 * curComboTimes;
 		LocalDB.gold += 10 * curComboTimes;

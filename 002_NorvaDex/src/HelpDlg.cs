@@ -6,12 +6,12 @@ public class HelpDlg : BaseUI
 {
 	void OnClick ()
 	{
-		Facade.Instance.SendNotification ((int)Game.GameEvent.PlayAudio, Global.AU_MAIN.click);
+		Facade.Instance.SendNotification (Notifications.PLAY_SOUND, Global.AU_MAIN.click);
 
 		// Reads the object hit by the latest UI tap to find which button was pressed.
 		GameObject obj = UICamera.lastHit.collider.gameObject;
 		if (obj.name.Equals ("backBtn")) {
-			Facade.Instance.SendNotification ((int)Game.GameEvent.ExitGame);
+			Facade.Instance.SendNotification (Notifications.SHOW_MAIN);
 			Hide ();
 		}
 	}
@@ -21,6 +21,6 @@ public class HelpDlg : BaseUI
 		base._OnBackCommand ();
 
 		// Back key both hides the help screen and sends ExitGame, like backBtn.
-		Facade.Instance.SendNotification ((int)Game.GameEvent.ExitGame);
+		Facade.Instance.SendNotification (Notifications.SHOW_MAIN);
 	}
 }

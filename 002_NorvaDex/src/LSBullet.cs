@@ -57,7 +57,7 @@ public class LSBullet : MonoBehaviour
 				LSHit enemyHit = new LSHit();
 				enemyHit.power = power;
 				enemyHit.owner = turret;
-				hitColliders[0].gameObject.SendMessageUpwards("On_HitByBullet",enemyHit,SendMessageOptions.DontRequireReceiver);
+				hitColliders[0].gameObject.SendMessageUpwards("On_HitByTurret",enemyHit,SendMessageOptions.DontRequireReceiver);
 				Destroy(gameObject);
 			}	
 		}

@@ -100,7 +100,7 @@ public class LSTracking : MonoBehaviour
 				LSHit enemyHit = new LSHit();
 				enemyHit.power = power;
 				enemyHit.owner = turret;
-				hitColliders[0].gameObject.SendMessageUpwards("On_HitByMissile",enemyHit,SendMessageOptions.DontRequireReceiver);
+				hitColliders[0].gameObject.SendMessageUpwards("On_HitByTurret",enemyHit,SendMessageOptions.DontRequireReceiver);
 				Destroy(gameObject);
 			}				
 		}

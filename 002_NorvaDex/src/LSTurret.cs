@@ -1319,7 +1319,7 @@ public class LSTurret : MonoBehaviour
 
 				if(fireNotifyEnable)
 				{
-					SendMessageUpwards("On_BulletFire" , gameObject,SendMessageOptions.DontRequireReceiver);
+					target.SendMessageUpwards("On_TurretFire" , gameObject,SendMessageOptions.DontRequireReceiver);
 				}
 				
 				startShootTime = Time.time;
@@ -1423,7 +1423,7 @@ public class LSTurret : MonoBehaviour
 		// then separates it from the next salvo.
 		if(missileLock && Time.time - startLockTime > lockTime)
 		{
-			SendMessageUpwards("On_MissileFire",gameObject,SendMessageOptions.DontRequireReceiver);
+			target.SendMessageUpwards("On_TurretFire",gameObject,SendMessageOptions.DontRequireReceiver);
 			
 			if(shootAudioSource)
 			{
@@ -1500,7 +1500,7 @@ public class LSTurret : MonoBehaviour
 			
 			if(fireNotifyEnable)
 			{
-				target.SendMessageUpwards("On_BeamFire",gameObject,SendMessageOptions.DontRequireReceiver);
+				target.SendMessageUpwards("On_TurretFire",gameObject,SendMessageOptions.DontRequireReceiver);
 			}
 
 			// Beam sound starts only when no beam exists yet, so it is not restarted each update.

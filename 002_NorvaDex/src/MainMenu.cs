@@ -20,7 +20,7 @@ public class MainMenu : BaseUI {
 			firstEnter = false;
 			Show();
 		}else{
-			Facade.Instance.SendNotification(NotifyID.MenuPlaySFX);
+			Facade.Instance.SendNotification(Notifications.SHOW_SELECT_CAR);
 			RiseSdk.Instance.CloseBanner();
 			Hide();
 		}
@@ -30,7 +30,7 @@ public class MainMenu : BaseUI {
 
 
     protected override void _OnBackCommand(){
-        Facade.Instance.SendNotification(NotifyID.Exit);
+        Facade.Instance.SendNotification(Notifications.SHOW_EXIT);
 	}
 
 	public override void Show(){
@@ -45,11 +45,11 @@ public class MainMenu : BaseUI {
             return;
         }
 		IFacade facade = Facade.Instance;
-		facade.SendNotification(NotifyID.SFX , Global.AU_MAIN .click );
+		facade.SendNotification(Notifications.PLAY_SOUND , Global.AU_MAIN .click );
 		switch (obj.name) {
 		
         case "PlayBtn":
-			facade.SendNotification(NotifyID.MenuPlaySFX);
+			facade.SendNotification(Notifications.SHOW_SELECT_CAR);
 			RiseSdk.Instance.CloseBanner ();
 			Hide ();
 			break;

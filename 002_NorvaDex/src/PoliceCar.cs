@@ -187,7 +187,7 @@ public class PoliceCar : Car
                 if (dz < 0 && dz > -10.0f)
                     state = ST_CHASE;
                 break;
-            case Car.ST_LROAD://左转向
+            case Car.ST_TURN_LEFT://左转向
                 // Eases 10% of the remaining gap toward the lane each frame and snaps once within
                 // 0.2, then resumes the state held before the turn.
                 CurPos.x = Mathf.Lerp(CurPos.x, getCarRoadPosX(), 0.1f);
@@ -197,7 +197,7 @@ public class PoliceCar : Car
                     state = _preState;
                 }
                 break;
-            case Car.ST_RROAD://右转向
+            case Car.ST_TURN_RIGHT://右转向
                 CurPos.x = Mathf.Lerp(CurPos.x, getCarRoadPosX(), 0.1f);
                 if (Mathf.Abs(CurPos.x - getCarRoadPosX()) < 0.2f)
                 {
@@ -215,19 +215,19 @@ public class PoliceCar : Car
         transform.position = CurPos;
 
         //状态切换
-        if (_state != Car.ST_LROAD && _state != Car.ST_RROAD)
+        if (_state != Car.ST_TURN_LEFT && _state != Car.ST_TURN_RIGHT)
         {
             // Lane checks are skipped mid-turn so a second turn cannot start before the first
             // ends.
             int turnroad = checkShouldTurn(false);
             if (turnroad == 1)
             {
-                state = Car.ST_RROAD;
+                state = Car.ST_TURN_RIGHT;
                 updateRoadIdx(curRoadIdx + 1, false);
             }
             else if (turnroad == -1)
             {
-                state = Car.ST_LROAD;
+                state = Car.ST_TURN_LEFT;
                 updateRoadIdx(curRoadIdx - 1, false);
             }
         }
@@ -325,12 +325,12 @@ public class PoliceCar : Car
                 if (idx == Global.CAR_ROAD_POS_IDX.Length - 1)
                 {
                     idx -= 2;
-                    state = Car.ST_LROAD;
+                    state = Car.ST_TURN_LEFT;
                 }
                 else
                 {
                     idx++;
-                    state = Car.ST_RROAD;
+                    state = Car.ST_TURN_RIGHT;
                 }
             }
             else if (px < 0)
@@ -338,12 +338,12 @@ public class PoliceCar : Car
                 if (idx == 0)
                 {
                     idx += 2;
-                    state = Car.ST_RROAD;
+                    state = Car.ST_TURN_RIGHT;
                 }
                 else
                 {
                     idx--;
-                    state = Car.ST_LROAD;
+                    state = Car.ST_TURN_LEFT;
                 }
             }
             updateRoadIdx(idx);
