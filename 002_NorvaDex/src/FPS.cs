@@ -17,6 +17,7 @@ public class FPS : MonoBehaviour
     /// </summary>
     void Start()
     {
+		trans = transform;
 		gameObject.SetActive (false);
 	}
 
@@ -44,7 +45,6 @@ public class FPS : MonoBehaviour
     Canvas lastCanvas;
     void OnGUI()
     {
-        // trans is never assigned here, so OnGUI depends on it being set elsewhere.
         if (GUI.Button(
             new Rect(trans.position.x * scaleX, trans.position.y * scaleY, 100f * scaleX, 40f * scaleY), s))
         {

@@ -187,6 +187,14 @@ public class Game : MonoBehaviour {
 				camNormalFollow ();
 			}
 			DetectCollisionWithItems ();
+			if (Global.isShowMagnet && Time.time - last_magnetic_time > Global.MAGNET_DISAPPEAR_WARNNING) {
+				last_magnetic_time = float.MaxValue;
+				ui.HideMagnet (Global.MAGNET_DURATION - Global.MAGNET_DISAPPEAR_WARNNING);
+			}
+			if (Global.isShowGod && Time.time - last_god_time > Global.GOD_DISAPPEAR_WARNNING) {
+				last_god_time = float.MaxValue;
+				ui.HideGod (Global.GOD_DURATION - Global.GOD_DISAPPEAR_WARNNING, SetCarUnHiding);
+			}
 			scene.UpdateGround ();
 			break;
 		case ST_AFTER_COLLIDE:

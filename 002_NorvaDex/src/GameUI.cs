@@ -54,6 +54,12 @@ public class GameUI : MonoBehaviour {
 	void Start () {
 		BaseUI.ClearShowList ();
 		Transform tr=transform;
+		magnet = tr.Find ("Magnet").GetComponent<Image> ();
+		god = tr.Find ("God").GetComponent<Image> ();
+		attentionSprite = tr.Find ("Attention");
+		speedUpSprite = tr.Find ("SpeedUp");
+		nitroBar = tr.Find ("NitroBar").GetComponent<Slider> ();
+		nitroAnim = nitroBar.GetComponent<Animation> ();
 		addScoreTxtList.Add (addScore);
 		for (int i = 0; i < addScoreTxtList.Count; i++) {
 			addScoreTxtList [i].gameObject.SetActive (false);
@@ -61,6 +67,7 @@ public class GameUI : MonoBehaviour {
 		hideDieEffect ();
 		speed = Global.instance.myCars [LocalDB.selectCar].minSpeed;
 		Facade.Instance.RegisterMediator (new GameMediator ());
+		Game.Instance.FirstStart ();
 
 
 	}
