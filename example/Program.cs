@@ -91,7 +91,7 @@ public static class Program
             Console.WriteLine("  " + c.GetType().Name);
             foreach (MemberInfo m in c.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance))
             {
-                if (m.DeclaringType.Assembly == typeof(Component).Assembly && m.DeclaringType != c.GetType()) continue;
+                if (m.DeclaringType == typeof(UnityEngine.Object) || m.DeclaringType == typeof(Component) || m.DeclaringType == typeof(Behaviour) || m.DeclaringType == typeof(MonoBehaviour)) continue;
                 object v;
                 try
                 {

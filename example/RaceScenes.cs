@@ -21,10 +21,9 @@ public static class RaceScenes
             npcCars = new[] { NpcCar("NpcBlue"), NpcCar("NpcGreen"), NpcCar("NpcOil"), NpcCar("NpcPika"), NpcCar("NpcYellow") };
             station = Station();
             Host.RegisterResource("Effects/CarEffect", CarEffect());
-            Vector3[] sizes = { new Vector3(1.5f, 1.5f, 1.5f), new Vector3(1.5f, 1.5f, 1.5f), new Vector3(1.5f, 1.5f, 1.5f),
-                new Vector3(1.5f, 1.5f, 1.5f), new Vector3(2f, 1.5f, 2f) };
             for (int i = 0; i < Global.ITEM_NAME.Length; i++)
-                Host.RegisterResource(Global.ITEM_NAME[i], Item(Global.ITEM_NAME[i].Substring(5), sizes[i]));
+                Host.RegisterResource(Global.ITEM_NAME[i], Item(Global.ITEM_NAME[i].Substring(5),
+                    i == Global.ITEM_OBSTACLE ? new Vector3(2f, 1.5f, 2f) : new Vector3(1.5f, 1.5f, 1.5f)));
             GameObject coin = Build.Obj("E_COIN");
             Build.Add<UILabel>(Build.Obj("label", coin.transform)).text = "+coin";
             Host.RegisterResource("Effects/E_COIN", coin);
@@ -35,12 +34,7 @@ public static class RaceScenes
 
     // ---- prefab assets ----
 
-    static Renderer Mesh(GameObject go, string mat)
-    {
-        Renderer r = Build.Add<Renderer>(go);
-        r.sharedMaterial = Build.Mat(mat);
-        return r;
-    }
+    static void Mesh(GameObject go, string mat) => Build.Add<Renderer>(go).sharedMaterial = Build.Mat(mat);
 
     static GameObject PlayerCar(string name)
     {
@@ -150,13 +144,7 @@ public static class RaceScenes
         return go;
     }
 
-    static Image Img(string name, Transform parent)
-    {
-        GameObject go = Build.Obj(name, parent);
-        Image i = Build.Add<Image>(go);
-        if (go.GetComponent<CanvasRenderer>() == null) Build.Add<CanvasRenderer>(go);
-        return i;
-    }
+    static Image Img(string name, Transform parent) => Build.Add<Image>(Build.Obj(name, parent));
 
     static Animation Anim(GameObject go, string clip)
     {

@@ -33,6 +33,7 @@ public static class SampleScenes
 
     public static void BuildSamples()
     {
+        // RotateAndZoom keeps the camera's z at -distance (2..10, the scroll wheel zooms).
         GameObject cam = Build.Root("Main Camera");
         cam.tag = "MainCamera";
         Build.Add<Camera>(cam);
@@ -169,10 +170,6 @@ public static class SampleScenes
 
     public static void BuildLevel()
     {
-        GameObject cam = Build.Root("Main Camera");
-        cam.tag = "MainCamera";
-        Build.Add<Camera>(cam);
-        cam.SetActive(true);
         GameObject level = Build.Root("SampleLevel");
         Label(Build.Obj("Info", level.transform), "SampleLevel loaded", FontStyle.Normal);
         level.SetActive(true);
@@ -184,7 +181,6 @@ public static class SampleScenes
     static void Channel(GameObject manager, string channel, int[] autoPlay, params string[] clips)
     {
         IceAudio a = Build.Add<IceAudio>(Build.Obj("[AudioPlayer:" + channel + "]", manager.transform));
-        a.clips = new List<AudioClip>();
         foreach (string c in clips) a.clips.Add(Build.Clip(c));
         if (autoPlay != null) a.autoPlayList = autoPlay;
     }

@@ -58,6 +58,7 @@ public static class TurretScenes
         gun.DetectionRadius = 6;
         gun.FiringRate = 0.3f;
         gun.MaxLife = 3000;
+        gun.DefaultAmmunitionCount = 40;
         gun.AutoReload = false;
         Build.Add<TurretSelfNotification>(gun.gameObject);
         Place(gun, new Vector3(-2, 0, -1), 0);
@@ -149,13 +150,14 @@ public static class TurretScenes
         gui.SetActive(true);
     }
 
-    // Manual control: the "Player" point under the mouse is the gun turret's target; invaders stand and shoot back.
+    // Manual control: the "Player" point under the mouse is the target of the gun turret, which sits at the camera so
+    // that its shots go on along the line under the mouse; the invaders stand and shoot back.
     public static void ManualControl()
     {
-        MakeCamera(new Vector3(0, 1, -2.2f), new Vector3(0, 0.7f, 1));
+        MakeCamera(new Vector3(0, 1.2f, -6), new Vector3(0, 0.8f, 0.75f));
         LSTurret turret = HandTurret(Turret("GunTurret", 2));
         turret.DetectionRadius = 20;
-        Place(turret, new Vector3(0, -0.2f, -1.6f), 0);
+        Place(turret, new Vector3(0, 0.85f, -5.9f), 0);
 
         GameObject spawn = Build.Root("Spawn");
         Build.Add<SpawnInvader>(spawn).enemies = new[] { ManualEnemyPrefab };

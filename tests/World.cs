@@ -16,7 +16,14 @@ public static class World
         Host.LogEcho = false;
         Program.Start(program ?? "");
         ResetStatics(typeof(LocalDB), "_hasInit", false, "_rankList", null, "extraDataGetted", false,
-            "_selectCar", -1, "_gold", LocalDB.SALT);
+            "_selectCar", -1, "_gold", LocalDB.SALT, "gameRated", false);
+        ResetStatics(typeof(MainMenu), "firstEnter", true);
+        ResetStatics(typeof(InitTaltetix), "hasInit", false);
+        ResetStatics(typeof(DelayInvoke), "hasInit", false);
+        ResetStatics(typeof(SpawnInvader), "spawnCounter", 0);
+        ResetStatics(typeof(PoliceCar), "_lastDeactiveTime", 0f);
+        ResetStatics(typeof(Global), "m_gamePause", false, "m_score", 0f, "m_distance", 0f, "isShowMagnet", false,
+            "isShowGod", false, "adExtraLife", false);
         if (program == null) return;
         Host.LoadScene(program == "samples" ? "Samples" : "MainMenu");
         Host.Frames(1);
