@@ -24,6 +24,7 @@ public static class World
         ResetStatics(typeof(PoliceCar), "_lastDeactiveTime", 0f);
         ResetStatics(typeof(Global), "m_gamePause", false, "m_score", 0f, "m_distance", 0f, "isShowMagnet", false,
             "isShowGod", false, "adExtraLife", false);
+        ((System.Collections.IList)typeof(IceTimer).GetField("timers", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         if (program == null) return;
         Host.LoadScene(program == "samples" ? "Samples" : "MainMenu");
         Host.Frames(1);

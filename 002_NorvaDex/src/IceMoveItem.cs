@@ -173,6 +173,7 @@ using UnityEngine;
 		public void Dispose()
 		{
 			if (Prev != null) { Prev.Next = Next;}
+			if (Next != null) { Next.Prev = Prev; }
 			Prev=Next=null;
 			Object.Destroy(Trans.gameObject);
 		}

@@ -315,7 +315,7 @@ public class IceSoundManager : MonoBehaviour {
             if(string.IsNullOrEmpty(channel)){
             	return GetAudioPlayer(channel).GetAudioSource(name,false);
             }else{
-		    return this.transform.Find(string.Format(PATTERN_NAME,channel,name)).GetComponent<AudioSource>();
+		    return this.transform.Find(string.Format(PATTERN_NAME+"/{1}",channel,name)).GetComponent<AudioSource>();
 		}
 	}
 	/// <summary>

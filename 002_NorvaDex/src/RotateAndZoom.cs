@@ -64,11 +64,11 @@ public class RotateAndZoom : MonoBehaviour
                     rotation = Quaternion.Euler(y, x,0);
                 }
             }
+        }
             if (useDamper)
                 transform.rotation = Quaternion.Lerp(transform.rotation, rotation, Time.deltaTime * damper);
             else
                 transform.rotation = rotation;
-        }
 	}
   void LateUpdate()
     {
