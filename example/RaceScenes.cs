@@ -28,6 +28,9 @@ public static class RaceScenes
             Build.Add<UILabel>(Build.Obj("label", coin.transform)).text = "+coin";
             Host.RegisterResource("Effects/E_COIN", coin);
         }
+        // The project's layer collision matrix: the items' layer (8) meets nothing on the default layer; they are
+        // picked up by a bounds test, and the car's BrushPast trigger counts only the traffic it brushes past.
+        Physics.IgnoreLayerCollision(8, 0);
         Host.RegisterScene("MainMenu", BuildMenu);
         Host.RegisterScene("Game", BuildGame);
     }
@@ -39,7 +42,7 @@ public static class RaceScenes
     static GameObject PlayerCar(string name)
     {
         GameObject car = Build.Obj(name);
-        GameObject meshes = Build.Obj("Meshes", car.transform);
+        GameObject meshes = Build.Obj("Meshes", car.transform, 0, 0, 2f); // the body reaches the coins a magnet draws to 5 ahead
         Mesh(meshes, name + "_Body");
         Build.Box(meshes, new Vector3(2f, 1.5f, 4.5f)).center = new Vector3(0, 0.75f, 0);
         Mesh(Build.Obj("Steering", meshes.transform, 0, 1f, 0.5f), name + "_Steering");
@@ -102,6 +105,7 @@ public static class RaceScenes
     static GameObject Item(string name, Vector3 size)
     {
         GameObject it = Build.Obj(name);
+        it.layer = 8;
         Mesh(it, name);
         Build.Box(it, size).center = new Vector3(0, 0.75f, 0);
         return it;

@@ -9,10 +9,10 @@ public class NotEnoughGoldDlg : ConfirmDlg {
 				SelectCarDlg.Instance.RefreshGold ();
 			}
 		});
-        gameObject.SetActive(false);
+        Hide();
     }
 
     protected override void OnCancel() {
-        gameObject.SetActive(false);
+        Hide();
     }
 }

@@ -21,7 +21,12 @@ namespace UnityEngine
         const int DefaultRaycastLayers = ~4;
         static List<(Collider, Collider)> touching = new List<(Collider, Collider)>();
 
-        internal static void ResetState() => touching = new List<(Collider, Collider)>();
+        static HashSet<int> ignored = new HashSet<int>();
+
+        internal static void ResetState() { touching = new List<(Collider, Collider)>(); ignored = new HashSet<int>(); }
+
+        // The layer collision matrix: a pair of layers set here meets in no trigger or collision.
+        public static void IgnoreLayerCollision(int layer1, int layer2) => ignored.Add(1 << layer1 | 1 << layer2);
 
         static bool Live(Collider c) => c != null && c.enabled && c.gameObject.activeInHierarchy;
 
@@ -80,7 +85,8 @@ namespace UnityEngine
             List<(Collider, Collider)> now = new List<(Collider, Collider)>();
             for (int i = 0; i < cs.Count; i++)
                 for (int j = i + 1; j < cs.Count; j++)
-                    if (cs[i].transform.root != cs[j].transform.root && bs[i].Intersects(bs[j])) now.Add((cs[i], cs[j]));
+                    if (cs[i].transform.root != cs[j].transform.root && bs[i].Intersects(bs[j])
+                        && !ignored.Contains(1 << cs[i].gameObject.layer | 1 << cs[j].gameObject.layer)) now.Add((cs[i], cs[j]));
             HashSet<(Collider, Collider)> was = new HashSet<(Collider, Collider)>(touching, PairComparer.It);
             HashSet<(Collider, Collider)> isNow = new HashSet<(Collider, Collider)>(now, PairComparer.It);
             List<(Collider, Collider)> kept = new List<(Collider, Collider)>();
