@@ -171,6 +171,12 @@ public class SampleTests
         Run("tap /Canvas/ShowFPS", "wait 1", "gui http://itween.pixelplacement.com");
         Assert.Contains("Button: 30.00 / ", string.Join("|", Host.GuiDrawn));
         Assert.Contains("OpenURL: http://itween.pixelplacement.com", Host.Log);
+        Assert.Equal(0, new GameObject("raycast").AddComponent<NoMesh>().Fill());
+    }
+
+    class NoMesh : UnityEngine.UI.Empty4Raycast
+    {
+        public int Fill() { var vh = new VertexHelper(); OnPopulateMesh(vh); return vh.currentVertCount; }
     }
 
     [Fact]

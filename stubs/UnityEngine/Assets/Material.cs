@@ -43,7 +43,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { colors[name] = value; }
         public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : Color.white; }
         public void SetTexture(string name, Texture value) { textures[name] = value; }
-        public Texture GetTexture(string name) { Texture t; return textures.TryGetValue(name, out t) ? t : null; }
         public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
         public Vector2 GetTextureOffset(string name) { Vector2 v; return offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
         public void SetTextureScale(string name, Vector2 value) { scales[name] = value; }

@@ -75,8 +75,6 @@ namespace UnityEngine
         [SerializeField] bool m_UseWorldSpace = true;
 
         public bool useWorldSpace { get { return m_UseWorldSpace; } set { m_UseWorldSpace = value; } }
-        public float startWidth { get { return m_StartWidth; } set { m_StartWidth = value; } }
-        public float endWidth { get { return m_EndWidth; } set { m_EndWidth = value; } }
 
         public void SetVertexCount(int count) { System.Array.Resize(ref m_Positions, count); }
         public void SetWidth(float start, float end) { m_StartWidth = start; m_EndWidth = end; }

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static int Abs(int i) => Math.Abs(i);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
-        public static float Atan(float f) => (float)Math.Atan(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Acos(float f) => (float)Math.Acos(f);
         public static float Min(float a, float b) => a < b ? a : b;
