@@ -102,6 +102,8 @@ public class RaceDriveTests
         Assert.Equal(25, Speed(g));
         Run("tilt 1", "wait 1");
         Assert.Equal(8f, g.mycarTrans.position.x);
+        Assert.StartsWith("00:0", Txt(Ui + "Time"));
+        Assert.NotEqual("00:00.00", Txt(Ui + "Time"));
         Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(0, g.mycarTrans.Find("Meshes/Steering").localEulerAngles.z)), 30, 55);
         Assert.Equal("0", Txt(Ui + "Score"));
         Run("tilt -1", "wait 1", "tilt 0");

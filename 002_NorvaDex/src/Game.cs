@@ -614,6 +614,7 @@ public class Game : MonoBehaviour {
 	
 	private void updateState(){
 		gameTime += Time.deltaTime;
+		ui.time = (int)(gameTime * 1000);
 
 		if(_curSpeedState == SPEED_STATE.SPEED_UP){
 			accTime -= Time.deltaTime * 30f;
