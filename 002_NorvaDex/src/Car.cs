@@ -520,7 +520,7 @@ abstract public class Car : DeObject
     {
         curRoadIdx = idx;
         // Cars sit half a lane toward the centre: for a positive CAR_ROAD_POS_IDX entry n the
-        // centre is (n - 0.5) * PER_ROAD_WIDTH, otherwise (n + 0.5) * PER_ROAD_WIDTH. idx must be
+        // centre is (n - 0.5) * ROAD_PER_WIDTH, otherwise (n + 0.5) * ROAD_PER_WIDTH. idx must be
         // a valid index into CAR_ROAD_POS_IDX.
         roadPosIdxOffset = 0.5f;
         int tempRoadId = Global.CAR_ROAD_POS_IDX[idx];

@@ -20,7 +20,7 @@ public class HelpDlg : BaseUI
 	{
 		base._OnBackCommand ();
 
-		// Back key both hides the help screen and sends ExitGame, like backBtn.
+		// Back key both hides the help screen and sends SHOW_MAIN, like backBtn.
 		Facade.Instance.SendNotification (Notifications.SHOW_MAIN);
 	}
 }
