@@ -26,6 +26,7 @@ public static class Program
             catch (Exception e) { Console.WriteLine("! " + e.GetType().Name + ": " + e.Message); }
         }
         if (Host.QuitRequested) Console.WriteLine("(quit)");
+        Application.Quit(); // the end of the input ends the program as Unity ends it
         return 0;
     }
 
@@ -92,6 +93,7 @@ public static class Program
             foreach (MemberInfo m in c.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance))
             {
                 if (m.DeclaringType == typeof(UnityEngine.Object) || m.DeclaringType == typeof(Component) || m.DeclaringType == typeof(Behaviour) || m.DeclaringType == typeof(MonoBehaviour)) continue;
+                if (c is Renderer && (m.Name == "material" || m.Name == "materials")) continue; // these getters instantiate
                 object v;
                 try
                 {

@@ -115,7 +115,7 @@ public static class RaceScenes
 
     static Global.Car CarSet(string name, GameObject prefab, int life, float minSpeed, float maxSpeed) => new Global.Car
     {
-        name = name, prefabs = prefab, carLife = life, maxFuel = 100, fuelConsume = 3, minSpeed = minSpeed,
+        name = name, prefabs = prefab, carLife = life, maxFuel = 40, fuelConsume = 3, minSpeed = minSpeed,
         maxSpeed = maxSpeed, carMass = 8, carDrag = 3, upAcc = 10, downAcc = 20, brakeAcc = 30,
         upAccCurve = Flat(), brakeAccCurve = Flat(), cameraOffsetX = 0,
         price = new Global.CarPrice { priceType = Global.PriceType.Gold, price = 2500 }
@@ -256,7 +256,7 @@ public static class RaceScenes
         select.goldTxt = Txt("Gold", s, "0");
         Btn("PlayBtn", s, b => loading.Load("Game"));
         Btn("FreeBtn", s, b => free.Show());
-        Btn("GoldBtn", s, b => notEnough.ShowOn(select.gameObject));
+        Btn("GoldBtn", s, b => notEnough.Show());
         Btn("BackBtn", s, b => { select.Hide(); menu.Show(); });
 
         Txt("Title", free.transform, "Free gold");

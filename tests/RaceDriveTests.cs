@@ -178,7 +178,7 @@ public class RaceDriveTests
     [Fact]
     public void R6_TrafficRowsAhead_PoliceComesChasesOvertakesAndDropsBack()
     {
-        Game g = Race(gl => { gl.policeCarActiveInterval = 1; gl.addNpcDis = 50; });
+        Game g = Race(gl => { gl.policeCarActiveInterval = 1; gl.addNpcDis = 50; gl.myCars[0].maxFuel = 100; });
         Car police = null;
         Until(() => (police = Car.activeCars.Find(c => c.isPolice)) != null);
         Assert.InRange(police.GetZ() - Z(g), -100, -30);
@@ -198,7 +198,7 @@ public class RaceDriveTests
     [Fact]
     public void R7_CoinsMagnetGodLifeAndObstacle()
     {
-        Game g = Race();
+        Game g = Race(gl => gl.myCars[0].maxFuel = 100); // a tank for the whole run
         Put(g, 0, 0, 10);
         Put(g, 0, 0, 15);
         Run("wait 1");
@@ -247,20 +247,23 @@ public class RaceDriveTests
     }
 
     [Fact]
-    public void R8_FuelDrains_StationBarFills_TheGateRefuelsAndPlacesTheNext()
+    public void R8_FuelDrains_StationBarFills_TheGateRefuelsAndPlacesTheNext_TheTankRunsDryAtTheLowestSpeed()
     {
-        Game g = Race(gl => gl.checkStationDistance = 300);
+        Game g = Race();
         Image fuel = At(Ui + "FuelBar").GetComponent<Image>();
         Slider bar = At(Ui + "StationBar").GetComponent<Slider>();
         Run("tap " + Ui + "NitroBtn");
-        float start = Z(g) + g.getNextStationDistance() - 300, f = fuel.fillAmount;
+        float start = Z(g) + g.getNextStationDistance() - 500, f = fuel.fillAmount;
         Run("wait 1");
-        Assert.Equal(f - 0.03f, fuel.fillAmount, 3); // fuelConsume 3 of maxFuel 100 a second
-        Assert.Equal((Z(g) - start) / 300f, bar.value, 2);
-        Until(() => g.getNextStationDistance() > 300);
-        Assert.Equal(start + 600, Z(g) + g.getNextStationDistance(), 2);
+        Assert.Equal(f - 0.075f, fuel.fillAmount, 3); // fuelConsume 3 of maxFuel 40 a second
+        Assert.Equal((Z(g) - start) / 500f, bar.value, 2);
+        Until(() => g.getNextStationDistance() > 500);
+        Assert.Equal(start + 1000, Z(g) + g.getNextStationDistance(), 2);
         Assert.Equal(1f, fuel.fillAmount, 2);
         Assert.InRange(bar.value, 0, 0.05f);
+        Run("tap " + Ui + "NitroBtn");
+        Until(() => g.state == Game.ST_OVER);
+        Assert.True(g.getNextStationDistance() > 0);
     }
 
     [Fact]

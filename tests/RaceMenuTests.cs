@@ -95,7 +95,10 @@ public class RaceMenuTests
         Assert.True(Audio("/AudioPlayer/Sound/click").isPlaying);
         Assert.False(At("/Canvas/MainMenu").activeSelf);
         Assert.Equal("1234", Txt(SelectGold));
-        Run("tap /Canvas/SelectCarDlg/BackBtn", "tap /Canvas/MainMenu/MoreBtn");
+        Run("key Escape");
+        Assert.False(At("/Canvas/SelectCarDlg").activeSelf);
+        Assert.True(At("/Canvas/MainMenu").activeSelf);
+        Run("tap /Canvas/MainMenu/MoreBtn");
         Assert.Contains("Log: RiseSdk: ShowMore", Host.Log);
         Run("key Escape");
         Assert.True(Host.QuitRequested);
@@ -183,27 +186,30 @@ public class RaceMenuTests
         Run("tap /Canvas/SelectCarDlg/FreeBtn");
         Assert.False(At("/Canvas/FreeDlg/RateBtn").activeSelf);
 
-        Run("tap /Canvas/SelectCarDlg/GoldBtn");
-        Transform bg = At("/Canvas/NotEnoughGoldDlg/Background").transform;
-        Assert.True(bg.localPosition.y > 0);
-        Assert.False(At("/Canvas/SelectCarDlg/FreeBtn").GetComponent<BoxCollider>().enabled);
-        Run("wait 0.4");
-        Assert.Equal(0f, bg.localPosition.y);
-        Run("ad finished", "tap /Canvas/NotEnoughGoldDlg/Background/ComfirmBtn", "wait 0.3");
+        Run("tap /Canvas/SelectCarDlg/GoldBtn", "ad finished", "tap /Canvas/NotEnoughGoldDlg/Background/ComfirmBtn");
         Assert.Equal("3800", Txt(SelectGold));
-        Assert.False(At("/Canvas/NotEnoughGoldDlg").activeSelf);
-        Assert.True(At("/Canvas/SelectCarDlg/FreeBtn").GetComponent<BoxCollider>().enabled);
+        Assert.False(At("/Canvas/NotEnoughGoldDlg").activeSelf); // closed at once, not tweened away
 
-        Run("tap /Canvas/SelectCarDlg/BackBtn", "tap /Canvas/MainMenu/RateBtn", "wait 0.4", "tap /Canvas/RateDlg/Background/ComfirmBtn");
+        Run("tap /Canvas/SelectCarDlg/BackBtn", "tap /Canvas/MainMenu/RateBtn");
+        Transform bg = At("/Canvas/RateDlg/Background").transform;
+        Assert.True(bg.localPosition.y > 0);
+        Run("tap /Canvas/MainMenu/PlayBtn", "wait 0.4"); // its collider is off under the dialog
+        Assert.False(At("/Canvas/SelectCarDlg").activeSelf);
+        Assert.Equal(0f, bg.localPosition.y);
+        Run("tap /Canvas/RateDlg/Background/ComfirmBtn", "tap /Canvas/RateDlg/Background/CancelBtn", "wait 0.3");
         Assert.Equal(2, Count("Log: RiseSdk: Rate"));
+        Assert.False(At("/Canvas/RateDlg").activeSelf);
+        Assert.True(At("/Canvas/MainMenu/PlayBtn").GetComponent<BoxCollider>().enabled);
     }
 
     [Fact]
     public void R13_SoundToggleSavesSwapsAndSilences_MusicAndSirenFollow()
     {
-        Launch();
+        World.Fresh();
+        Console.SetIn(new StringReader("tap /Canvas/MainMenu/SoundBtn\n"));
+        Program.Main(new[] { "race" }); // the input just ends: the program quits and the choice is saved
+        Launch(null, true);
         Ready();
-        Run("tap /Canvas/MainMenu/SoundBtn");
         Assert.True(LocalDB.soundOff);
         Assert.False(At("/Canvas/MainMenu/SoundBtn/On").activeSelf);
         Assert.True(At("/Canvas/MainMenu/SoundBtn/Off").activeSelf);
@@ -276,22 +282,19 @@ public class RaceMenuTests
     }
 
     [Fact]
-    public void FailedCoinAdsPayNothing_TheDialogStillHidesAndFreesItsParent()
+    public void FailedCoinAdsPayNothing_TheDialogStillCloses()
     {
         Launch();
         Ready();
         Run("tap /Canvas/MainMenu/PlayBtn", "tap /Canvas/SelectCarDlg/FreeBtn", "tap /Canvas/FreeDlg/WatchBtn");
         Assert.Contains("Log: RiseSdk: Toast Fails free Coin ", Host.Log);
         Assert.Equal(0, LocalDB.gold);
-        Run("tap /Canvas/FreeDlg/backBtn", "tap /Canvas/SelectCarDlg/GoldBtn", "wait 0.4",
-            "tap /Canvas/NotEnoughGoldDlg/Background/ComfirmBtn", "wait 0.3");
+        Run("tap /Canvas/FreeDlg/backBtn", "tap /Canvas/SelectCarDlg/GoldBtn", "tap /Canvas/NotEnoughGoldDlg/Background/ComfirmBtn");
         Assert.Equal(2, Count("Log: RiseSdk: Toast Fails free Coin "));
         Assert.Equal("0", Txt(SelectGold));
         Assert.False(At("/Canvas/NotEnoughGoldDlg").activeSelf);
-        Assert.True(At("/Canvas/SelectCarDlg/GoldBtn").GetComponent<BoxCollider>().enabled);
-        Run("tap /Canvas/SelectCarDlg/GoldBtn", "wait 0.4", "tap /Canvas/NotEnoughGoldDlg/Background/CancelBtn", "wait 0.3");
+        Run("tap /Canvas/SelectCarDlg/GoldBtn", "tap /Canvas/NotEnoughGoldDlg/Background/CancelBtn");
         Assert.False(At("/Canvas/NotEnoughGoldDlg").activeSelf);
-        Assert.True(At("/Canvas/SelectCarDlg/GoldBtn").GetComponent<BoxCollider>().enabled);
     }
 
     [Fact]

@@ -157,6 +157,8 @@ public class SampleTests
         var offsets = new HashSet<float>();
         for (int i = 0; i < 4; i++) { Host.Frames(1); offsets.Add(strip.GetTextureOffset("_MainTex").x); }
         Assert.Equal(new HashSet<float> { 0, 0.25f, 0.5f, 0.75f }, offsets);
+        Run("show /Display/AnimateTexture");
+        Assert.Same(strip, Get<Renderer>("/Display/AnimateTexture").sharedMaterial); // show only reads
         Assert.Equal(2 / 3f, Go("/Display/AutoAjustSize").transform.localScale.x, 3);
         Assert.False(Get<AutoAjustSize>("/Display/AutoAjustSize").enabled);
         Text title = Get<Text>("/Display/ChangeFont/Title");

@@ -224,6 +224,8 @@ public class TurretTests
         Assert.Equal((0, 0), (SpawnInvader.spawnCounter, Count<IvaderAttack>()));
         Run("frames 1");
         Assert.Equal((10, 10, 10), (SpawnInvader.spawnCounter, Count<IvaderAttack>(), Count<ParticleSystem>()));
+        Run("gui Back to main menu", "gui Manual control Demo", "frames 1"); // the ten left alive went with the scene
+        Assert.Equal((10, 10), (SpawnInvader.spawnCounter, Count<IvaderAttack>()));
     }
 
     [Fact]

@@ -9,10 +9,10 @@ public class NotEnoughGoldDlg : ConfirmDlg {
 				SelectCarDlg.Instance.RefreshGold ();
 			}
 		});
-        Hide();
+        gameObject.SetActive(false);
     }
 
     protected override void OnCancel() {
-        Hide();
+        gameObject.SetActive(false);
     }
 }

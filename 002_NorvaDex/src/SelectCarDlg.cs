@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using NorvaDex.Patterns;
 
 public class SelectCarDlg : BaseUI
 {
@@ -23,6 +24,12 @@ public class SelectCarDlg : BaseUI
 	{
 		base.Show();
 		RefreshGold();
+	}
+
+	protected override void _OnBackCommand()
+	{
+		base._OnBackCommand();
+		Facade.Instance.SendNotification(Notifications.SHOW_MAIN);
 	}
 
 	public void RefreshGold()

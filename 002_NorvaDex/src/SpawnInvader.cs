@@ -1,11 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// spawnCounter is shared by every spawner, and InvaderAI lowers it on each kill.
+/// spawnCounter is shared by every spawner, and InvaderAI lowers it on each kill; each scene's
+/// spawner starts it from the invaders that are there.
 /// </summary>
 public class SpawnInvader : MonoBehaviour {
 	public GameObject[] enemies;
     public static int spawnCounter;
+
+	void Awake () {
+		spawnCounter = FindObjectsOfType (typeof(InvaderAI)).Length;
+	}
 
 	public void Spawn (int count, int index) {
 		// A whole batch is skipped only when 30 or more are counted.

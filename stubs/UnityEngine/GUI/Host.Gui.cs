@@ -14,13 +14,13 @@ namespace UnityEngine
         public static bool Tap(string path)
         {
             GameObject go = GameObject.Find(path);
-            if (go == null) return false;
+            Collider collider = go != null ? go.GetComponent<Collider>() : null;
+            if (go == null || collider != null && !collider.enabled) return false; // the raycast does not reach it
             Button button = go.GetComponent<Button>();
             if (button != null && button.enabled) { button.onClick.Invoke(); return true; }
             Toggle toggle = go.GetComponent<Toggle>();
             if (toggle != null && toggle.enabled) { toggle.isOn = !toggle.isOn; return true; }
-            Collider collider = go.GetComponent<Collider>();
-            if (collider == null || !collider.enabled) return false;
+            if (collider == null) return false;
             UICamera.lastHit = new RaycastHit { c = collider, p = go.transform.position };
             go.SendMessageUpwards("OnClick", null, SendMessageOptions.DontRequireReceiver);
             return true;
