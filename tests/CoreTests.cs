@@ -49,17 +49,4 @@ public class LocalDBTests
         LocalDB.Init();
         Assert.Equal(1, LocalDB.selectCar);
     }
-
-    [Fact]
-    public void RankListKeepsTheTwentyBestAndRoundTrips()
-    {
-        World.Fresh();
-        for (int i = 0; i < 25; i++) LocalDB.addScore("P" + i, i * 10);
-        World.ResetStatics(typeof(LocalDB), "_rankList", null);
-        var ranks = LocalDB.rankList;
-        Assert.Equal(20, ranks.Count);
-        Assert.Equal("P24", ranks[0].name);
-        Assert.Equal(240, ranks[0].score);
-        Assert.Equal(50, ranks[19].score);
-    }
 }

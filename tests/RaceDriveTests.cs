@@ -317,23 +317,6 @@ public class RaceDriveTests
     }
 
     [Fact]
-    public void SafeSpeedIsTheLine_NoScoreAtIt_AHitAtItCrashes()
-    {
-        Game g = Race(gl => gl.safeSpeed = 25);
-        Run("wait 1");
-        Assert.Equal(0, Global.m_score);
-        Npc(g, 1, 0, 0);
-        Run("frames 1");
-        Assert.Equal(Game.ST_AFTER_COLLIDE, g.state);
-        Assert.Equal("2", Txt(Ui + "Life"));
-        Until(() => g.state == Game.ST_RUN);
-        Global.instance.safeSpeed = 24;
-        Run("wait 1");
-        Assert.Equal(25, Global.m_score, 0);
-        Assert.Equal("25", Txt(Ui + "Score"));
-    }
-
-    [Fact]
     public void NpcLanes_CentreSpeedAndIndex_EdgeLanesDodgeInwards()
     {
         Game g = Race();

@@ -1,9 +1,7 @@
 // The race's menu side (R1-R3, R10-R15): start-up and extra data, menu, loading, game over and ranks, revive and
 // gold by ads, sound, help, debug helpers; then the rules they rest on.
 using System;
-using System.Collections;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -21,7 +19,6 @@ public class RaceMenuTests
         if (again) Host.PlayerPrefsPath = path;
         World.ResetStatics(typeof(LocalDB), "extraData", "", "promotionUrl", "", "promotionImgUrl", "",
             "getExtraDataCallBack", null);
-        ((IList)typeof(IceTimer).GetField("timers", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         prefs?.Invoke();
         PlayerPrefs.Save();
         Program.Start("race");

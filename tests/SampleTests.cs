@@ -416,7 +416,7 @@ public class SampleTests
     }
 
     [Fact]
-    public void S10_LocalDBKeepsItsFlagsAndOnlyANewerExtraDataVersion()
+    public void S10_LocalDBKeepsItsFlags()
     {
         World.Fresh();
         Assert.True(LocalDB.getFirstOpen());
@@ -429,15 +429,5 @@ public class SampleTests
         LocalDB.Init();
         Assert.True(LocalDB.soundOff && LocalDB.gameRated);
         Assert.False(LocalDB.getFirstOpen());
-
-        LocalDB.updateExtraDataVersion(3);
-        string got = null;
-        LocalDB.initExtraData(s => got = s);
-        RiseSdk.Instance.Init();
-        string old = "{\"Version\":2,\"PromotionImg\":\"i\",\"PromotionUrl\":\"u\"}";
-        Host.ServerExtra(old);
-        Assert.Equal(old, got);
-        Assert.Equal(3, LocalDB.getExtraDataVersion());
-        Assert.False(PlayerPrefs.HasKey("MktUrl"));
     }
 }

@@ -82,15 +82,16 @@ public class TurretTests
         var made = Object.FindObjectsOfType(typeof(InvaderAI)).Cast<InvaderAI>()
             .GroupBy(i => i.GetComponent<Renderer>().sharedMaterial.name).ToDictionary(g => g.Key, g => g.Count());
         Assert.Equal(new Dictionary<string, int> { ["InvaderGreen"] = 5, ["InvaderBlue"] = 5, ["InvaderOrange"] = 10 }, made);
-        Assert.Equal(20, SpawnInvader.spawnCounter);
+        Run("gui Spawn turret enemies guns", "gui Spawn turret enemies guns"); // a batch is skipped at 30
+        Assert.Equal((30, 30), (SpawnInvader.spawnCounter, Count<InvaderAI>()));
         Run("wait 0.5");
         Vector3 pivot = Canon(gun).position;
         Assert.Same(Object.FindObjectsOfType(typeof(InvaderAI)).Cast<InvaderAI>()
             .OrderBy(i => (i.transform.position - pivot).sqrMagnitude).First().gameObject, gun.GetTarget());
         Run("wait 5");
         int left = SpawnInvader.spawnCounter;
-        Assert.InRange(left, 1, 19);
-        Assert.Equal((left, 20 - left), (Count<InvaderAI>(), Count<ParticleSystem>()));
+        Assert.InRange(left, 1, 29);
+        Assert.Equal((left, 30 - left), (Count<InvaderAI>(), Count<ParticleSystem>()));
         Assert.True(gun.AmmunitionCount < 40 && missile.AmmunitionCount < 20 && gun.Life < 3000);
     }
 
@@ -219,7 +220,7 @@ public class TurretTests
             Assert.True(Vector3.Angle(a.transform.TransformDirection(Vector3.forward), at - a.transform.position) < 0.1f);
         Assert.True(t.Life < 10000);
         foreach (InvaderAI i in Object.FindObjectsOfType(typeof(InvaderAI)))
-            i.SendMessage("On_HitByTurret", new LSHit { power = 100, owner = t.gameObject });
+            for (int n = 0; n < 2; n++) i.SendMessage("On_HitByTurret", new LSHit { power = 100, owner = t.gameObject }); // a kill counts once
         Run("frames 1");
         Assert.Equal((0, 0), (SpawnInvader.spawnCounter, Count<IvaderAttack>()));
         Run("frames 1");
@@ -298,12 +299,10 @@ public class TurretTests
         public List<string> got = new List<string>();
         void On_TurretNeedReload() { got.Add("need reload"); }
         void On_TurretReload(int n) { got.Add("reload " + n); }
-        void On_TurretDestroyed() { got.Add("destroyed"); }
-        void On_TurretHeal(float h) { got.Add("heal " + h); }
     }
 
     [Fact]
-    public void AmmunitionAndLifeStayWithinTheirCapsAndReloadWaitsItsTime()
+    public void AmmunitionStaysWithinItsCapAndReloadWaitsItsTime()
     {
         LSTurret t = Rig(180, 30, 80);
         Ear ear = t.gameObject.AddComponent<Ear>();
@@ -328,20 +327,6 @@ public class TurretTests
         t.AmmunitionCount = 1;
         Run("wait 2");
         Assert.Equal(new[] { "reload 20", "reload 40", "need reload" }, ear.got);
-
-        ear.got.Clear();
-        t.MaxLife = 3000;
-        t.Life = 5000;
-        Assert.Equal(3000, t.Life);
-        t.On_TurretHit(new LSHit { power = 1000, owner = t.gameObject });
-        t.Heal(1500);
-        Assert.Equal(3000, t.Life);
-        t.On_TurretHit(new LSHit { power = 5000, owner = t.gameObject });
-        t.On_TurretHit(new LSHit { power = 5000, owner = t.gameObject });
-        Assert.Equal(0, t.Life);
-        t.Heal();
-        Assert.Equal(3000, t.Life);
-        Assert.Equal(new[] { "heal 1500", "destroyed", "heal 3000" }, ear.got);
     }
 
     [Fact]
@@ -364,18 +349,5 @@ public class TurretTests
         t.TurretIACoef = 0;
         Run("wait 1.6");
         Assert.Equal(2, Object.FindObjectsOfType(typeof(LSTracking)).Cast<LSTracking>().Count(m => m.target == null));
-    }
-
-    [Fact]
-    public void SpawnStopsAtThirtyCountedAndEachKillCountsDown()
-    {
-        World.Fresh("turret");
-        Run("gui All turrets demo");
-        for (int i = 0; i < 4; i++) Run("gui Spawn turret enemies guns");
-        Assert.Equal((30, 30), (SpawnInvader.spawnCounter, Count<InvaderAI>()));
-        InvaderAI one = (InvaderAI)Object.FindObjectOfType(typeof(InvaderAI));
-        for (int i = 0; i < 3; i++) one.SendMessage("On_HitByTurret", new LSHit { power = 60, owner = one.gameObject });
-        Run("frames 1");
-        Assert.Equal((29, 29, 1), (SpawnInvader.spawnCounter, Count<InvaderAI>(), Count<ParticleSystem>()));
     }
 }

@@ -46,6 +46,5 @@ namespace UnityEngine
         public static void Release(KeyCode k) { if (Input.held.Remove(k)) Input.up.Add(k); }
         public static void Tilt(float x) => Input.tilt.x = x;
         public static void SetAxis(string name, float v) => Input.axes[name] = v;
-        public static void SetScreen(int w, int h) { Screen.w = w; Screen.h = h; }
     }
 }

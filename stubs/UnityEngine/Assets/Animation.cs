@@ -86,7 +86,6 @@ namespace UnityEngine
             }
         }
 
-        public bool Play() { return m_Clip != null && Play(m_Clip.name); }
 
         public bool Play(string animation)
         {

@@ -6,8 +6,6 @@ namespace UnityEngine
         float t, since;
         bool playing;
 
-        public bool isPlaying { get { return playing; } }
-
         public float time
         {
             get { return playing ? t + Time.time - since : t; }

@@ -13,20 +13,16 @@ namespace UnityEngine
 
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject.transform;
-        public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
         internal override string GetName() => m_GameObject.name;
         internal override void SetName(string value) => m_GameObject.name = value;
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public Component GetComponent(string type) => m_GameObject.GetComponent(type);
-        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
             => m_GameObject.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => m_GameObject.SendMessage(methodName, null, options);
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
             => m_GameObject.SendMessageUpwards(methodName, value, options);
     }

@@ -104,12 +104,6 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => Arr<T>(Gather(typeof(T), false, true));
 
-        public T GetComponentInChildren<T>()
-        {
-            List<Component> l = Gather(typeof(T), true, false);
-            return l.Count > 0 ? (T)(object)l[0] : default(T);
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Arr<T>(Gather(typeof(T), true, includeInactive));
 
         List<Component> Gather(Type type, bool children, bool inactive)
@@ -137,8 +131,6 @@ namespace UnityEngine
         {
             if (!Deliver(methodName, value, false) && options == SendMessageOptions.RequireReceiver) NoReceiver(methodName);
         }
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {

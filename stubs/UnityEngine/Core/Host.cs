@@ -1,4 +1,4 @@
-// Host core part (no Unity counterpart): reset, scenes, prefab assets, Resources paths, frames, log, PlayerPrefs file, seed.
+// Host core part (no Unity counterpart): reset, scenes, prefab assets, Resources paths, frames, log, PlayerPrefs file.
 using System;
 using System.Collections.Generic;
 
@@ -10,7 +10,6 @@ namespace UnityEngine
         public static bool LogEcho { get; set; } = true;
         public static List<string> Log => CoreWorld.log;
         public static bool QuitRequested => CoreWorld.quit;
-        public static NetworkReachability Reachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static void Reset() => CoreWorld.Reset();
 
@@ -46,7 +45,5 @@ namespace UnityEngine
         }
 
         public static void Wait(float seconds) => Frames((int)Math.Round(seconds * 30));
-
-        public static void Seed(int seed) => Random.Seed(seed);
     }
 }

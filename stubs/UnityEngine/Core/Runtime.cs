@@ -47,7 +47,7 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
         public static bool isPlaying => true;
         public static string loadedLevelName => CoreWorld.levelName;
-        public static NetworkReachability internetReachability => Host.Reachability;
+        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static void LoadLevel(string name) => CoreWorld.pendingLevel = name;
         public static AsyncOperation LoadLevelAsync(string levelName) => CoreWorld.QueueLoad(levelName, false);
@@ -57,7 +57,7 @@ namespace UnityEngine
 
         internal static void ResetState()
         {
-            targetFrameRate = -1; runInBackground = false; Host.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            targetFrameRate = -1; runInBackground = false;
         }
     }
 
@@ -84,7 +84,6 @@ namespace UnityEngine
         sealed class Store
         {
             public SortedDictionary<string, int> ints { get; set; } = new SortedDictionary<string, int>(StringComparer.Ordinal);
-            public SortedDictionary<string, float> floats { get; set; } = new SortedDictionary<string, float>(StringComparer.Ordinal);
             public SortedDictionary<string, string> strings { get; set; } = new SortedDictionary<string, string>(StringComparer.Ordinal);
         }
 
@@ -97,7 +96,6 @@ namespace UnityEngine
                 if (store != null) return store;
                 store = File.Exists(Host.PlayerPrefsPath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(Host.PlayerPrefsPath)) : new Store();
                 store.ints = new SortedDictionary<string, int>(store.ints, StringComparer.Ordinal);
-                store.floats = new SortedDictionary<string, float>(store.floats, StringComparer.Ordinal);
                 store.strings = new SortedDictionary<string, string>(store.strings, StringComparer.Ordinal);
                 return store;
             }
@@ -105,16 +103,14 @@ namespace UnityEngine
 
         static void Drop(string key)
         {
-            S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key);
+            S.ints.Remove(key); S.strings.Remove(key);
         }
 
         public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => S.floats.TryGetValue(key, out float v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out string v) ? v : defaultValue;
         public static void SetInt(string key, int value) { Drop(key); S.ints[key] = value; }
-        public static void SetFloat(string key, float value) { Drop(key); S.floats[key] = value; }
         public static void SetString(string key, string value) { Drop(key); S.strings[key] = value; }
-        public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key);
+        public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.strings.ContainsKey(key);
         public static void DeleteAll() => store = new Store();
         public static void Save() => File.WriteAllText(Host.PlayerPrefsPath, JsonSerializer.Serialize(S, new JsonSerializerOptions { WriteIndented = true }));
 

@@ -37,7 +37,6 @@ namespace UnityEngine.EventSystems
         public List<Entry> triggers
         {
             get { return entries ?? (entries = new List<Entry>()); }
-            set { entries = value; }
         }
 
         internal void Send(EventTriggerType id, BaseEventData data)

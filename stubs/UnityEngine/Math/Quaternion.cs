@@ -66,7 +66,6 @@ namespace UnityEngine
             return a > 359.9999 || a == 0 ? 0f : (float)a;
         }
 
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
         public static Quaternion LookRotation(Vector3 forward, Vector3 up)
         {
             Vector3 f = forward.normalized;

@@ -31,7 +31,6 @@ namespace UnityEngine
         Vector3 c, e;
         public Bounds(Vector3 center, Vector3 size) { c = center; e = size * 0.5f; }
         public Vector3 center { get => c; set => c = value; }
-        public Vector3 extents { get => e; set => e = value; }
         public Vector3 size { get => e * 2f; set => e = value * 0.5f; }
         public Vector3 min { get => c - e; set => SetMinMax(value, max); }
         public Vector3 max { get => c + e; set => SetMinMax(min, value); }

@@ -37,7 +37,6 @@ namespace UnityEngine
             set => m_Constraints = value ? m_Constraints | RigidbodyConstraints.FreezeRotation : m_Constraints & ~RigidbodyConstraints.FreezeRotation;
         }
 
-        public void AddForce(Vector3 f) => force += f;
         public void AddRelativeForce(Vector3 f) => force += transform.rotation * f;
         public void AddRelativeForce(float x, float y, float z) => AddRelativeForce(new Vector3(x, y, z));
         public void AddTorque(Vector3 t) => torque += t;

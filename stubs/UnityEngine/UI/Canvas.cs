@@ -8,6 +8,5 @@ namespace UnityEngine
         float alpha = 1;
 
         public void SetAlpha(float alpha) { this.alpha = alpha; }
-        public float GetAlpha() { return alpha; }
     }
 }
