@@ -336,6 +336,25 @@ public class RaceDriveTests
         Assert.Equal((1, 2, 0), (left.curRoadIdx, left.state, ahead2.state));
         Until(() => right.state == 0 && left.state == 0, 300);
         Assert.Equal((2.1f, -2.1f, 31f), (right.GetX(), left.GetX(), right.Speed));
+
+        Clear();
+        NpcCar turning = Npc(g, 1, 60);
+        turning.updateRoadIdx(0);
+        turning.state = 1; // already changing lanes when the random turn comes
+        Car.randomNpcTurn();
+        Until(() => turning.state == 0, 300);
+
+        Global.m_distance = 1000; // a long run: three random turns counted
+        Npc(g, 1, 60);
+        Run("frames 1");
+        g.RestartGame();
+        Run("wait 1", "click");
+        Until(() => g.state == Game.ST_RUN);
+        Clear();
+        NpcCar next = Npc(g, 1, 60);
+        Global.m_distance = Global.instance.randomNpcTurnDis + 10;
+        Run("frames 1");
+        Assert.NotEqual(0, next.state); // the new run turns one again
     }
 
     [Fact]

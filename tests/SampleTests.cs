@@ -37,6 +37,8 @@ public class SampleTests
     public void S1_TimerRunsItsRoundsThenCompletesAndDelayInvokeWaits()
     {
         Fresh();
+        World.ResetStatics(typeof(IceTimer), "_instance", null); // as before any timer
+        IceTimer.DestroyAll();
         int rounds = 0, done = 0, delayed = 0;
         IceTimer.Start(1, 3, () => rounds++, () => done++);
         Assert.Equal("IceTimer (1 timers)", IceTimer.instance.name);
@@ -64,6 +66,9 @@ public class SampleTests
     public void S4_AudioPlayerPlaysByIdAndNameMutesAndSetsVolumes()
     {
         Fresh();
+        AudioSource engine = Get<AudioSource>("/Audio/AudioPlayer/Sound/engine");
+        AudioPlayer.instance.playSound(2); // a loop, then five other sounds
+        Run("tap /Canvas/PlaySound0", "tap /Canvas/PlaySound0", "tap /Canvas/PlaySound0", "tap /Canvas/PlaySound0");
         Run("tap /Canvas/PlaySound0", "tap /Canvas/PlaySoundCoin", "tap /Canvas/PlayMusic0", "tap /Canvas/PlayMusicMenu");
         AudioSource click = Get<AudioSource>("/Audio/AudioPlayer/Sound/click");
         AudioSource bgm = Get<AudioSource>("/Audio/AudioPlayer/Music/bgm");
@@ -72,15 +77,27 @@ public class SampleTests
         Assert.False(bgm.isPlaying);
         Run("tap /Canvas/AudioOff", "tap /Canvas/PlaySound0", "tap /Canvas/PlayMusic0");
         Assert.False(click.isPlaying || menu.isPlaying || bgm.isPlaying);
+        Assert.True(engine.mute);
         Run("tap /Canvas/AudioOn", "tap /Canvas/HalfVolume");
-        Assert.True(bgm.isPlaying);
+        Assert.True(bgm.isPlaying && engine.isPlaying && !engine.mute);
         Assert.Equal(0.5f, click.volume);
         AudioPlayer player = AudioPlayer.instance;
         AudioSource made = player.createSoundSource(Go("/Motion").transform, 2, 0.5f, 0.8f, click.clip, true, true);
         Assert.Equal((1f, 0.4f, true), (made.spatialBlend, made.volume, made.isPlaying));
         player.setSoundVolume(0.3f);
-        Assert.Equal(0.3f, made.volume);
+        Assert.Equal(0.15f, made.volume, 3);
+
+        GameObject other = new GameObject("Other");
+        other.SetActive(false);
+        AudioPlayer named = other.AddComponent<AudioPlayer>();
+        named.sounds = new List<AudioPlayer.AudioSet> { new AudioPlayer.AudioSet(), Set("a"), Set("b") }; // the first has no clip
+        named.musics = new List<AudioPlayer.AudioSet>();
+        other.SetActive(true);
+        named.playSound("b");
+        Assert.Equal((false, true), (Get<AudioSource>("/Other/Sound/a").isPlaying, Get<AudioSource>("/Other/Sound/b").isPlaying));
     }
+
+    static AudioPlayer.AudioSet Set(string clip) => new AudioPlayer.AudioSet { clip = Build.Clip(clip) };
 
     [Fact]
     public void S5_SoundManagerChannelsPlayByIdSoundOffAndDrop()
@@ -97,6 +114,10 @@ public class SampleTests
         Assert.True(m.GetChannelSoundOff("sfx"));
         m.SetChannelSoundOff("sfx", false);
         Assert.True(coin.isPlaying);
+        m.SetChannelSoundOff("sfx", true);
+        m.SetChannelSoundOff("sfx", false, false);
+        Assert.True(coin.isPlaying);
+        Assert.Null(m.GetAudioSource(0, null));
         m.channels.Remove("ui");
         m.InitAudioPlayers();
         Host.Frames(1);
@@ -141,7 +162,9 @@ public class SampleTests
         Assert.Equal(-5, cam.position.z, 3);
         Run("mouse 640 360", "down", "frames 5", "mouse 0 0", "frames 1");
         Assert.Equal(30, board.eulerAngles.x, 1);
-        Run("up", "wait 1");
+        Run("up", "frames 3");
+        Assert.InRange(board.eulerAngles.x, 1, 29); // eased back
+        Run("wait 1");
         Assert.Equal(Vector3.zero, board.eulerAngles);
         Run("drag /Canvas/DragRegion -100 0");
         Assert.Equal(15.7f, Get<Rigidbody>("/Motion/DragRotate").angularVelocity.y, 1);
@@ -220,6 +243,7 @@ public class SampleTests
         }
         Host.Frames(1);
         Assert.Equal(1, Go("/lineParent").transform.childCount);
+        Assert.Single(line.lineRenderList);
     }
 
     [Fact]
@@ -229,6 +253,7 @@ public class SampleTests
         Assert.Single(IceBehaviour.FindObjectsOfInterface<IItemLayer>());
         Ticker ticker = Go("/Items").AddComponent<Ticker>(), other = Go("/Framework/IceBehaviour").AddComponent<Ticker>();
         Assert.Same(Get<IceItemContainer>("/Items"), ticker.GetInterfaceComponent<IItemLayer>());
+        Assert.Single(IceBehaviour.FindObjectsOfInterface<IItemLayer>());
         ticker.Invoke(other.Tick, 0.5f);
         Host.Wait(0.6f);
         Assert.Equal((1, 0), (ticker.ticks, other.ticks));
@@ -282,7 +307,7 @@ public class SampleTests
     }
 
     [Fact]
-    public void ForceCompleteNeedsOnCompleteAndZeroLoopsCompleteAtOnce()
+    public void ForceCompleteNeedsOnComplete_StopsAKeptTimer_ZeroLoopsCompleteAtOnce()
     {
         Fresh();
         int updates = 0, done = 0;
@@ -293,6 +318,9 @@ public class SampleTests
         IceTimer.Start(5, 0, () => updates++, () => done++);
         Host.Frames(1);
         Assert.Equal((0, 2), (updates, done));
+        IceTimer.ForceComplete(IceTimer.Start(1, 1, () => updates++, () => done++, false)); // kept, yet stopped
+        Host.Wait(3);
+        Assert.Equal((0, 3), (updates, done));
     }
 
     [Fact]

@@ -327,6 +327,10 @@ public class TurretTests
         t.AmmunitionCount = 1;
         Run("wait 2");
         Assert.Equal(new[] { "reload 20", "reload 40", "need reload" }, ear.got);
+        t.AlternatedFire = true;
+        t.Fire(); // by hand, with none left
+        Run("frames 1");
+        Assert.Equal((0, 0), (t.AmmunitionCount, Count<LSBullet>()));
     }
 
     [Fact]
@@ -349,5 +353,37 @@ public class TurretTests
         t.TurretIACoef = 0;
         Run("wait 1.6");
         Assert.Equal(2, Object.FindObjectsOfType(typeof(LSTracking)).Cast<LSTracking>().Count(m => m.target == null));
+        t.AutoShoot = t.AutoReload = false;
+        t.AlternatedFire = true;
+        t.AmmunitionCount = 0;
+        for (int i = 0; i < 60; i++) { t.Fire(); Run("frames 1"); } // held by hand, with none left
+        Assert.Equal(0, t.AmmunitionCount);
+    }
+
+    [Fact]
+    public void ShotsGoTheirSpeedOnThePhysicsStep_AHandShotWithNoTargetGoesWhereTheTurretAims()
+    {
+        LSTurret t = Rig(180, 30, 80);
+        t.ProjectileType = LSTurret.Projectile_Type.Bullet;
+        Run("wait 1");
+        t.Fire();
+        Run("frames 1");
+        Assert.Equal(2, Count<LSBullet>()); // one a weapon
+        Transform bullet = ((LSBullet)Object.FindObjectOfType(typeof(LSBullet))).transform;
+        InvaderShoot shot = new GameObject("Shot").AddComponent<InvaderShoot>();
+        shot.transform.position = new Vector3(5, 0, 0);
+        LSTracking missile = new GameObject("Missile").AddComponent<LSTracking>();
+        shot.speed = missile.speed = 10;
+        shot.lifeTime = missile.lifeTime = 1;
+        shot.usePhysic = missile.usePhysic = true;
+        Vector3 from = bullet.position;
+        Run("frames 9"); // 0.3 s at 10 a second
+        Assert.InRange(bullet.position.z - from.z, 2.8f, 3.1f);
+        Assert.InRange(shot.transform.position.z, 2.8f, 3.1f);
+        Assert.InRange(missile.transform.position.z, 2.8f, 3.1f);
+        t.ProjectileType = LSTurret.Projectile_Type.Beam;
+        t.Fire();
+        Run("frames 1");
+        Assert.Equal(2, Count<LSBeam>()); // one a weapon
     }
 }

@@ -26,6 +26,7 @@ public class AudioPlayer : MonoBehaviour
     /// </summary>
     private List<int> lastPlayedSounds = new List<int>(); 
     private List<AudioSource> createdSounds = new List<AudioSource>();
+    private List<float> createdVolumes = new List<float>();
 
     public static AudioPlayer instance = null;
 
@@ -89,8 +90,15 @@ public class AudioPlayer : MonoBehaviour
 			if (tName.StartsWith("Sound") || tName.StartsWith("Music"))
 			{
 				// Destroy is deferred until the end of the frame, so the old children stay briefly
-				// alongside the new ones.
-				GameObject.Destroy(t.GetChild(i).gameObject);
+				// alongside the new ones; in edit mode only DestroyImmediate may remove them.
+				if (Application.isPlaying)
+				{
+					GameObject.Destroy(t.GetChild(i).gameObject);
+				}
+				else
+				{
+					GameObject.DestroyImmediate(t.GetChild(i).gameObject);
+				}
 			}
 		}
 
@@ -158,8 +166,7 @@ public class AudioPlayer : MonoBehaviour
             }
         }
 
-        // Name lists skip null clips, so a name's index equals the source id only while no entry
-        // before it has a null clip.
+        // An entry with no clip keeps its place with a null name, so a name's index is its source id.
         soundNames = new List<string>();
         musicNames = new List<string>();
         // If either list is null, both name lists stay empty and every name-based call gets index
@@ -171,18 +178,12 @@ public class AudioPlayer : MonoBehaviour
         int count = sounds.Count;
         for (int i = 0; i < count; ++i)
         {
-            if (null != sounds[i].clip)
-            {
-                soundNames.Add(sounds[i].clip.name);
-            }
+            soundNames.Add(null != sounds[i].clip ? sounds[i].clip.name : null);
         }
         count = musics.Count;
         for (int i = 0; i < count; ++i)
         {
-            if (null != musics[i].clip)
-            {
-                musicNames.Add(musics[i].clip.name);
-            }
+            musicNames.Add(null != musics[i].clip ? musics[i].clip.name : null);
         }
     }
 
@@ -419,9 +420,8 @@ public class AudioPlayer : MonoBehaviour
             s = createdSounds[i];
             if (null != s)
             {
-                // Created sources get the raw global volume, which loses the per-source volume set
-                // in createSoundSource.
-                s.volume = (volume);
+                // The global volume scales each created source's own volume.
+                s.volume = createdVolumes[i] * volume;
             }
         }
     }
@@ -451,6 +451,22 @@ public class AudioPlayer : MonoBehaviour
         if (!turnOn)
         {
             stopLastSounds();
+        }
+        // Sounds older than the last five, such as a loop, and created sources are muted while
+        // sound is off, and heard again when it is back on.
+        for (int i = soundSrcs.Length - 1; i >= 0; --i)
+        {
+            if (null != soundSrcs[i])
+            {
+                soundSrcs[i].mute = !turnOn;
+            }
+        }
+        for (int i = createdSounds.Count - 1; i >= 0; --i)
+        {
+            if (null != createdSounds[i])
+            {
+                createdSounds[i].mute = !turnOn;
+            }
         }
     }
 
@@ -523,6 +539,7 @@ public class AudioPlayer : MonoBehaviour
         }
 
         createdSounds.Add(s);
+        createdVolumes.Add(volume);
         return s;
     }
 

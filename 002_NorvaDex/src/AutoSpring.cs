@@ -22,7 +22,6 @@ public class AutoSpring : MonoBehaviour
     {
         trans = transform;
         MaxLength = Vector3.SqrMagnitude(MaxPosition);
-        // Only squared distances from the local origin are kept, not the positions.
         MinLength = Vector3.SqrMagnitude(MinPosition);
     }
 
@@ -32,9 +31,8 @@ public class AutoSpring : MonoBehaviour
         {
             trans.localPosition = Vector3.SmoothDamp(trans.localPosition, MaxPosition, ref velocity, smoothTime);
             
-            // The turn is checked on squared length, so the direction of the path is ignored. The
-            // 0.001 margin is in squared units.
-            if (Vector3.SqrMagnitude(trans.localPosition) - MaxLength >= -0.001f)
+            // The turn comes at the end position, within 0.001 in squared units.
+            if (Vector3.SqrMagnitude(trans.localPosition - MaxPosition) <= 0.001f)
             {
                 isExpend = false;
             }
@@ -42,7 +40,7 @@ public class AutoSpring : MonoBehaviour
         else
         {
             trans.localPosition = Vector3.SmoothDamp(trans.localPosition, MinPosition, ref velocity, smoothTime);
-            if (Vector3.SqrMagnitude(trans.localPosition) - MinLength <= 0.001f)
+            if (Vector3.SqrMagnitude(trans.localPosition - MinPosition) <= 0.001f)
             {
                 isExpend = true;
             }

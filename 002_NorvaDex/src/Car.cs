@@ -748,7 +748,8 @@ abstract public class Car : DeObject
         for(int i = activeCars.Count-1; i>=0; i--)
         {
             tempCar = activeCars[i];
-            if (tempCar.transform != null && tempCar.active && tempCar.IsCollider == false && tempCar.flashing == false)
+            if (tempCar.transform != null && tempCar.active && tempCar.IsCollider == false && tempCar.flashing == false
+                && tempCar.state != ST_TURN_LEFT && tempCar.state != ST_TURN_RIGHT)
             {
                 subZ = tempCar.transform.position.z - mycarZ;
                 // Only cars 50 to 100 units ahead of the player are candidates; at most one of

@@ -18,6 +18,7 @@ public class ElasticRotateBoard : MonoBehaviour
     }
 
     private Vector3 _originRotate;
+    private Vector3 _curRotate;
 
     private Vector3 mousePosition;
     private bool mouseDown = false;
@@ -41,8 +42,8 @@ public class ElasticRotateBoard : MonoBehaviour
                 // Earlier return tweens are removed first so that two tweens never drive curRotate
                 // at once.
                 Go.killAllTweensWithTarget(this);
-                // The tween sets curRotate by name. Its setter does not store the value, so the
-                // rest rotation stays unchanged.
+                // The tween eases curRotate by name from where the board is to the rest rotation,
+                // which its setter leaves unchanged.
                 Go.to(this, easeDuration, new GoTweenConfig().vector3Prop("curRotate", _originRotate).setEaseType(easeType));
             }
         }
@@ -98,6 +99,7 @@ public class ElasticRotateBoard : MonoBehaviour
                 ro.z = _originRotate.z;
             }
         }
+        _curRotate = ro;
         if (isLocal)
         {
             transform.localRotation = Quaternion.Euler(ro);
@@ -108,13 +110,13 @@ public class ElasticRotateBoard : MonoBehaviour
         }
     }
     /// <summary>
-    /// The getter gives the stored rest rotation, not the current one.
+    /// The getter gives the rotation last set, not the rest rotation.
     /// </summary>
     public Vector3 curRotate
     {
         get
         {
-            return _originRotate;
+            return _curRotate;
         }
         set
         {

@@ -890,6 +890,7 @@ public class Game : MonoBehaviour {
 		Global.maxNpcCarNum = Global.instance.minNpcNum; //NPC车数量
 		Global.m_score = 0f;
 		Global.m_distance = 0f;
+		randomNpcTurnCount = 0;
 		scene.InitScene ();
 		carLife = Global.instance.myCars [selectCar].carLife;
 		StartCountDown ();

@@ -22,7 +22,7 @@ public class IceBehaviour :MonoBehaviour
 		List<I> list =  new List<I>();
 		foreach (MonoBehaviour behaviour in monoBehaviours)
 		{
-			I component = behaviour.GetComponent(typeof(I)) as I;
+			I component = behaviour as I;
 			if (component != null)
 				list.Add(component);
 		}

@@ -255,7 +255,7 @@ public class IceSoundManager : MonoBehaviour {
 		volumes[channel]= volume <0 ? 0:(volume >1 ? 1:volume);
 		IceAudio player = GetAudioPlayer(channel);
 		if(player != null){
-			player.SetVolumeAll(volume);
+			player.SetVolumeAll(volumes[channel]);
 		}
 	}
 	/// <summary>
@@ -295,10 +295,11 @@ public class IceSoundManager : MonoBehaviour {
                             // Goes through the SoundOff property.
                             player.SoundOff=value;
                         }else{// 无痕修改
-                            // Writes the field directly and skips what the SoundOff property does.
+                            // Writes the field directly and skips what the SoundOff property does; only
+                            // turning sound back on resumes, at the channel volume.
                             player._SoundOff=value;
-                            if(value){
-                                player.ResumeAll(1f);
+                            if(!value){
+                                player.ResumeAll(GetChannelVolume(channel));
                             }
                         }
 		}
@@ -313,7 +314,8 @@ public class IceSoundManager : MonoBehaviour {
 	/// <returns>AudioSource</returns>
 	public AudioSource GetAudioSource(int name,string channel){
             if(string.IsNullOrEmpty(channel)){
-            	return GetAudioPlayer(channel).GetAudioSource(name,false);
+            	IceAudio player=GetAudioPlayer(channel);
+            	return player!=null ? player.GetAudioSource(name,false) : null;
             }else{
 		    return this.transform.Find(string.Format(PATTERN_NAME+"/{1}",channel,name)).GetComponent<AudioSource>();
 		}

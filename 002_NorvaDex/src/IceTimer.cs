@@ -54,8 +54,10 @@ public class IceTimer : MonoBehaviour
 	}
 	public static void ForceComplete(TimerObj obj)
 	{
-		// Without onComplete, the timer is neither completed nor disposed.
+		// Without onComplete, the timer is neither completed nor disposed. With it, the timer stops
+		// first, so it completes once even when kept.
 		if(obj!=null&&obj.onComplete!=null){
+			obj.Reset();
 			obj.onComplete();
 			if(obj.autoDispose)Destroy(obj);	
 		}
@@ -75,7 +77,7 @@ public class IceTimer : MonoBehaviour
     public static void DestroyAll()
     {
         timers.Clear();
-        _instance.name = "IceTimer (0 timers)";
+        instance.name = "IceTimer (0 timers)";
     }
 
     static float curTime=0;
@@ -161,8 +163,8 @@ public class TimerObj
     public void Pause()
     {
         // Keeps the time spent in the current round. Pausing 0.4 s into a 1 s round resumes with
-        // 0.6 s left.
-        pauseDeltaTime = Time.realtimeSinceStartup - startTime;
+        // 0.6 s left; pausing again while paused keeps it.
+        if (started) pauseDeltaTime = Time.realtimeSinceStartup - startTime;
         started = false;
     }
     public void Resume()

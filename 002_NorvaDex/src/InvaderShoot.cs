@@ -53,7 +53,7 @@ public class InvaderShoot : MonoBehaviour
     {
         if (Time.realtimeSinceStartup - start < lifeTime)
         {
-            transform.Translate(Vector3.forward * speed * Time.smoothDeltaTime);
+            transform.Translate(Vector3.forward * speed * (usePhysic ? Time.fixedDeltaTime : Time.smoothDeltaTime));
             Collider[] cols = Physics.OverlapSphere(transform.position, colliderRadius, hitLayerMask);
             if (cols.Length > 0)
             {

@@ -52,9 +52,8 @@ public class LSBeam : MonoBehaviour
 		currentOffset = new Vector2[beamEffects.Count];	
 		
 		
-		// There is one material slot per effect; an effect without a texture leaves its slot
-		// untouched.
-		laser.materials = new Material[beamEffects.Count];
+		// There is one material per effect; an effect without a texture keeps its plain material.
+		laser.materials = Array.ConvertAll(new Material[beamEffects.Count], m => new Material(Shader.Find("Particles/Alpha Blended")));
 		
 		for(int i=0; i < beamEffects.Count; i++)
 		{

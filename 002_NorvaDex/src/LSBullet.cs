@@ -44,10 +44,10 @@ public class LSBullet : MonoBehaviour
 		float delta =(float) Time.realtimeSinceStartup - start;
 		if(delta < lifeTime)
 		{
-			// Only the first second is guided, and target must be set until then or LookAt throws.
-			if(delta <= 1) 
+			// Only the first second is guided, while the target lives; after it the bullet flies on.
+			if(delta <= 1 && target) 
 				trans.LookAt(target.transform.position);
-			trans.Translate(Vector3.forward * speed * Time.smoothDeltaTime);
+			trans.Translate(Vector3.forward * speed * (usePhysic ? Time.fixedDeltaTime : Time.smoothDeltaTime));
 			
 			// Only the first overlapping collider is hit; the bullet is then destroyed, so it can
 			// never damage two targets.

@@ -76,19 +76,20 @@ public class LSTracking : MonoBehaviour
 			float yaw   = MinYawAngle(velocity, toTarget);
 			float pitch = DeltaPitch(velocity, toTarget);
 			float roll = 0;
+			float step = usePhysic ? Time.fixedDeltaTime : Time.smoothDeltaTime;
 
 			// Only the sign of the error is used, so the turn rate is always roationSpeed degrees
 			// per second on yaw and half of that on pitch.
 			roll += Mathf.Sign(yaw) * roationSpeed * -1;
-			pitch += Mathf.Sign(pitch) * roationSpeed/2;
+			pitch = Mathf.Sign(pitch) * roationSpeed/2;
 			
-			euler.y += roll*Time.smoothDeltaTime;
-			euler.x += pitch*Time.smoothDeltaTime;
+			euler.y += roll*step;
+			euler.x += pitch*step;
 			trans.rotation = Quaternion.Euler(euler);
 			
 			
 			// parentSpeed adds the launcher's speed to the missile's own speed.
-			trans.Translate(Vector3.forward * (speed + parentSpeed) * Time.smoothDeltaTime);
+			trans.Translate(Vector3.forward * (speed + parentSpeed) * step);
 			
 			// Movement over this step, used as the heading for the next step's angle errors.
 			velocity = trans.position - currentPosition;

@@ -1105,7 +1105,7 @@ public class LSTurret : MonoBehaviour
 				// Lead estimate: travel time in frames is distance over per-frame bullet travel.
 				// E.g. 20 units at speed 10 and a 0.02 s frame gives 20 / 0.2 = 100 frames, so the
 				// last per-frame displacement is scaled by 100.
-				float time = Vector3.Distance(transform.position,enemy) / (bulletSpeed  * Time.smoothDeltaTime);
+				float time = Vector3.Distance(transform.position,enemy) / (bulletSpeed  * (targetPhysic ? Time.fixedDeltaTime : Time.smoothDeltaTime));
 				Vector3 trackEnemy =  diffVector * (time);
 				// trackingLucky is 1 or 0, set per target in AssignTarget, so an unlucky roll aims
 				// at the current position with no lead.
@@ -1198,7 +1198,7 @@ public class LSTurret : MonoBehaviour
 		// objective's x, negated to match the subtraction in TrackTarget.
 		float frontObjectiveAngle = Vector3.Angle(new Vector3(direction.x,0.0f,direction.z),new Vector3(linear.x,0.0f,linear.z)) * (Mathf.Sign(linear.x)) * -1.0f;
 		
-		float objectiveRotate = yawSpeed * Mathf.Sign(frontObjectiveAngle) * Time.smoothDeltaTime;
+		float objectiveRotate = yawSpeed * Mathf.Sign(frontObjectiveAngle) * (targetPhysic ? Time.fixedDeltaTime : Time.smoothDeltaTime);
 		
 		// The step never overshoots. When the remaining angle is smaller than one frame's turn,
 		// the turret snaps to it.
@@ -1220,7 +1220,7 @@ public class LSTurret : MonoBehaviour
 			
 		float currentAngle = frontObjectiveAngle - currentRotation.x;
 		
-		float objectiveRotate = pitchSpeed * Mathf.Sign(currentAngle) * Time.smoothDeltaTime;
+		float objectiveRotate = pitchSpeed * Mathf.Sign(currentAngle) * (targetPhysic ? Time.fixedDeltaTime : Time.smoothDeltaTime);
 		
 		if(Mathf.Abs(objectiveRotate) >= Mathf.Abs(currentAngle))
 		{
@@ -1317,14 +1317,16 @@ public class LSTurret : MonoBehaviour
 
 			{
 
-				if(fireNotifyEnable)
+				if(fireNotifyEnable && target)
 				{
 					target.SendMessageUpwards("On_TurretFire" , gameObject,SendMessageOptions.DontRequireReceiver);
 				}
 				
 				startShootTime = Time.time;
 
-				if(alternatedFire)
+				// Alternated fire spends one round per shot. With none left it falls to the volley
+				// loop, which fires nothing either.
+				if(alternatedFire && ammunitionCount > 0)
 				{
 					LaunchBullet(indexWeapon);
 					indexWeapon ++;
@@ -1333,8 +1335,6 @@ public class LSTurret : MonoBehaviour
 						indexWeapon = 0;
 					}
 					
-					// Alternated fire spends one round per shot and does not check that ammunition
-					// is left.
 					ammunitionCount --;
 				}
 				else
@@ -1423,7 +1423,10 @@ public class LSTurret : MonoBehaviour
 		// then separates it from the next salvo.
 		if(missileLock && Time.time - startLockTime > lockTime)
 		{
-			target.SendMessageUpwards("On_TurretFire",gameObject,SendMessageOptions.DontRequireReceiver);
+			if(target)
+			{
+				target.SendMessageUpwards("On_TurretFire",gameObject,SendMessageOptions.DontRequireReceiver);
+			}
 			
 			if(shootAudioSource)
 			{
@@ -1439,7 +1442,7 @@ public class LSTurret : MonoBehaviour
 				missileInWaiting = true;
 				
 				missileLock = false;
-				if(alternatedFire)
+				if(alternatedFire && ammunitionCount > 0)
 				{
 					LaunchMissile (indexWeapon);
 					indexWeapon ++;
@@ -1498,7 +1501,7 @@ public class LSTurret : MonoBehaviour
 		{	
 			
 			
-			if(fireNotifyEnable)
+			if(fireNotifyEnable && target)
 			{
 				target.SendMessageUpwards("On_TurretFire",gameObject,SendMessageOptions.DontRequireReceiver);
 			}
@@ -1597,8 +1600,8 @@ public class LSTurret : MonoBehaviour
 		//Move Origin to Wepon point
 		shoot.transform.position = weapons[weaponIndex].position;	
 		
-		//Look At Target position
-		weapons[weaponIndex].LookAt(target.transform.position);
+		//Look At Target position, or with none where the turret aims without one
+		weapons[weaponIndex].LookAt(target ? target.transform.position : GetBackUpTarget());
 		
 		//Assign Shoot's Rotation
 		shoot.transform.rotation = weapons[weaponIndex].rotation;

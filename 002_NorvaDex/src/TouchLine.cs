@@ -296,6 +296,7 @@ public class TouchLine
 			Component.Destroy(tempLineObj.GetComponent<LineRenderer>());
 			GameObject.Destroy(tempLineObj);		
 		}
+		lineRenderList.Clear();
 	}
 
 	/// <summary>

@@ -28,7 +28,7 @@ namespace UnityEngine
         {
             get
             {
-                for (int i = 0; i < m_Materials.Length; i++) Own(i);
+                for (int i = 0; i < m_Materials.Length; i++) if (m_Materials[i] != null) Own(i); // an empty slot stays empty
                 return (Material[])m_Materials.Clone();
             }
             set { m_Materials = (Material[])value.Clone(); }

@@ -14,7 +14,7 @@ namespace UnityEngine
 
         public static float time => (float)t;
         public static float deltaTime => inFixed ? fixedDeltaTime : (float)(Frame * timeScale);
-        public static float smoothDeltaTime => deltaTime;
+        public static float smoothDeltaTime => (float)(Frame * timeScale); // the frame's, inside FixedUpdate too
         public static float fixedDeltaTime => 0.02f;
         public static float realtimeSinceStartup => (float)rt;
         public static float timeScale { get; set; } = 1f;
