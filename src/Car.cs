@@ -109,7 +109,7 @@ abstract public class Car : DeObject
 
                 // Type 5 models are tilted about y instead of z for their turn lean; 5 degrees
                 // either way.
-                if (Type == 5) {
+                if (Type == Global.POLICE_CAR_TYPE) {
                     angle.y -= 5;
                 } else {
                     angle.z -= 5;
@@ -121,7 +121,7 @@ abstract public class Car : DeObject
             {
                 angle = originRotation [transform.name];
 
-                if (Type == 5) {
+                if (Type == Global.POLICE_CAR_TYPE) {
                     angle.y += 5;
                 } else {
                     angle.z += 5;
@@ -463,8 +463,8 @@ abstract public class Car : DeObject
         }
 
         // Mass 3 and drag 2 are reapplied even if the Rigidbody already existed.
-        rig.mass = 3;
-        rig.drag = 2;
+        rig.mass = Global.NPC_CAR_MASS;
+        rig.drag = Global.NPC_CAR_DRAG;
 
         return rig;
     }
@@ -584,7 +584,7 @@ abstract public class Car : DeObject
     {
         // Cars more than 300 units ahead of the player are left out of the dodge, hit and overtake
         // checks.
-        if (transform.position.z - Game.Instance.mycarTrans.position.z > 300f)
+        if (transform.position.z - Game.Instance.mycarTrans.position.z > Global.CHECK_NPC_DIS)
         {
             return false;
         }
@@ -620,9 +620,9 @@ abstract public class Car : DeObject
             tempV3 = curVect - otherVect;
             // Only cars within 15 units in z count; a car within 2.1 in x marks this lane as
             // blocked.
-            if (tempV3.z > -15f && Mathf.Abs(tempV3.z) < 15f)
+            if (tempV3.z > -Global.CHECK_TURN_MIN_DIS_Z && Mathf.Abs(tempV3.z) < Global.CHECK_TURN_MIN_DIS_Z)
             {
-                if (Mathf.Abs(tempV3.x) < 2.1f)
+                if (Mathf.Abs(tempV3.x) < Global.CHECK_TURN_MIN_DIS_X)
                 {
                     xCheck = true;
                 }

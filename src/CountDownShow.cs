@@ -59,7 +59,7 @@ public class CountDownShow : BasePopupUI
 		} else if (!Global.m_gamePause && startCountDown) {
 			ShowNum ();
 		} else if (Global.m_gamePause) {
-			Facade.Instance.SendNotification (2, Global.AU_GAME.start);
+			Facade.Instance.SendNotification (Notifications.STOP_SOUND, Global.AU_GAME.start);
 		}
 	}
 

@@ -34,7 +34,7 @@ public class FPS : MonoBehaviour
             string fp = string.Format("{0:F2}", fpx);
             string str = fp;
             // Used heap size in bytes divided by 1048576 gives whole megabytes, truncated.
-            fp = str + " / " + (Profiler.usedHeapSize / 1048576u) + "MB";
+            fp = str + " / " + (Profiler.usedHeapSize / BytesPerMegabyte) + "MB";
             s = fp;
             timeleft = updateInterval;
             accum = 0f;

@@ -115,7 +115,7 @@ public class Game : MonoBehaviour {
 	private float nextStationPosZ = 0;
 
 	void Awake() {
-		Application.targetFrameRate = 30;
+		Application.targetFrameRate = Global.FRAME_RATE;
 		
 		if(weather != null) {
 			// One weather object is picked at random and all the others are disabled.
@@ -165,7 +165,7 @@ public class Game : MonoBehaviour {
 		// unpaused.
 		if(!Global.m_gamePause && Input.GetKeyDown(KeyCode.Escape)) {
 			Global.m_gamePause = true;
-			Facade.Instance.SendNotification(18);
+			Facade.Instance.SendNotification(Notifications.PAUSE_GAME);
 			return;
 		}
 		if (scene == null || Global.m_gamePause) {
@@ -298,10 +298,10 @@ public class Game : MonoBehaviour {
 		float temp_sense_x = Mathf.Abs (sense_x);
 		Vector3 angle = steerWheel.localEulerAngles;
 		
-		steerWheel.localRotation = Quaternion.Slerp(steerWheel.localRotation,Quaternion.Euler(new Vector3(steerOriginAngle.x, steerOriginAngle.y, -sense_x * 120f)),Time.deltaTime * 10f);
+		steerWheel.localRotation = Quaternion.Slerp(steerWheel.localRotation,Quaternion.Euler(new Vector3(steerOriginAngle.x, steerOriginAngle.y, -sense_x * Global.STEER_WHEEL_ANGLE_SPEED)),Time.deltaTime * 10f);
 		// A turn that would put the wheel past 55 degrees is undone by restoring the angle from
 		// the start of this frame.
-		if(Mathf.Abs(Mathf.DeltaAngle(0f, steerWheel.localEulerAngles.z)) > 55f) {
+		if(Mathf.Abs(Mathf.DeltaAngle(0f, steerWheel.localEulerAngles.z)) > Global.STEER_WHEEL_MAX_ANGLE) {
 			steerWheel.localEulerAngles = angle;
 		}
 		if (sense_x > 0.01f) {
@@ -346,12 +346,12 @@ public class Game : MonoBehaviour {
 		Vector3 pos = mycarTrans.position;
 		// The car is held within x = ±8. Hitting the edge shakes the camera and costs 1.5× the
 		// acceleration until speed is down to minSpeed.
-		float xValue = 8f - (pos.x > 0 ? pos.x : -pos.x);
+		float xValue = Global.ROAD_HALF_SIZE - (pos.x > 0 ? pos.x : -pos.x);
 		if(xValue <= 0) {
 			if(pos.x > 0) {
-				pos.x = 8f;
+				pos.x = Global.ROAD_HALF_SIZE;
 			} else {
-				pos.x = -8f;
+				pos.x = -Global.ROAD_HALF_SIZE;
 			}
 			mycarTrans.position = pos;
 			shakeCam(0.2f);
@@ -447,8 +447,8 @@ public class Game : MonoBehaviour {
 		cameraMove.y += cameraSet.height;
 		cameraMove.z -= curCamDis;
 		if(shakingCam) {
-			cameraMove.x += UnityEngine.Random.Range(-0.004f, 0.004f);
-			cameraMove.y += UnityEngine.Random.Range(-0.004f, 0.004f);
+			cameraMove.x += UnityEngine.Random.Range(-Global.CAM_SHAKE_OFFSET, Global.CAM_SHAKE_OFFSET);
+			cameraMove.y += UnityEngine.Random.Range(-Global.CAM_SHAKE_OFFSET, Global.CAM_SHAKE_OFFSET);
 		}
 		cameraTrans.position = cameraMove;
 		cameraTrans.eulerAngles = cameraSet.angle;
@@ -495,14 +495,14 @@ public class Game : MonoBehaviour {
 			return;
 		}
 		if(Global.isShowMagnet) {//检测磁铁
-			List<Item> coins = scene.GetItem(0);
+			List<Item> coins = scene.GetItem(Global.ITEM_COIN);
 			Vector3 myCarPos = mycarTrans.position;
 			foreach (Item coin in coins)
 			{
 				if (!coin.isMoving) {
 					// Coins within 30 units start moving to the car. isMoving stops MoveTo from
 					// being issued twice.
-					if (Vector3.Distance(myCarPos, coin.transform.position) < 30f) {//进入磁场
+					if (Vector3.Distance(myCarPos, coin.transform.position) < Global.COIN_MOVE_DISTANCE) {//进入磁场
 						coin.MoveTo(mycarTrans);
 					}
 				}
@@ -517,7 +517,7 @@ public class Game : MonoBehaviour {
 			}
 			if (it.HitTest(mycarCollider.bounds)) {
 				switch(it.Type){
-				case 0:	//金币，加金币
+				case Global.ITEM_COIN:	//金币，加金币
 					GetCoin(it);
 					// The earlier tween is killed first so its completion handler cannot hide an
 					// effect that has just restarted.
@@ -531,7 +531,7 @@ public class Game : MonoBehaviour {
 						}
 					});
 					break;
-				case 1: //磁铁
+				case Global.ITEM_MAGNET: //磁铁
 					last_magnetic_time = Time.time;
 					ui.ShowManget();
 
@@ -545,7 +545,7 @@ public class Game : MonoBehaviour {
 						}
 					});
 					break;
-				case 2: //无敌
+				case Global.ITEM_GOD: //无敌
 					last_god_time = Time.time;
 					SetCarHiding();
 					ui.ShowGod ();
@@ -560,10 +560,10 @@ public class Game : MonoBehaviour {
 						}
 					});
 					break;
-				case 3://血包
+				case Global.ITEM_LIFE://血包
 					carLife += 1;
 					break;
-				case 4://油桶
+				case Global.ITEM_OBSTACLE://油桶
 					if(!Global.isShowGod) {
 						state = ST_AFTER_COLLIDE; //发生碰撞
 					}
@@ -571,12 +571,12 @@ public class Game : MonoBehaviour {
 				}
 				// Coins are already removed inside GetCoin. Fuel cans (type 4) stay on the road
 				// and count as a crash unless the god state is on.
-				if(it.Type != 0 && it.Type != 4) {
+				if(it.Type != Global.ITEM_COIN && it.Type != Global.ITEM_OBSTACLE) {
 					it.Dispose();
 					scene.list_items.Remove (it);
 				}
 				// This sound is sent for every item type that is hit, not only coins.
-				Facade.Instance.SendNotification(1, Global.AU_GAME.coins);
+				Facade.Instance.SendNotification(Notifications.PLAY_SOUND, Global.AU_GAME.coins);
 				break;
 			} else if (it.transform.position.z <= cameraTrans.position.z - 30f){
 				it.Dispose();
@@ -626,8 +626,8 @@ public class Game : MonoBehaviour {
 		
 		// The needle stays in -260..0. Speeding up reaches -260 in about 8.7 s, and braking
 		// returns it ten times faster, in about 0.87 s.
-		if(accTime < -260f){
-			accTime = -260f;
+		if(accTime < Global.ACC_POINTER_MAX_ANGLE){
+			accTime = Global.ACC_POINTER_MAX_ANGLE;
 		}else if(accTime > 0f){
 			accTime = 0f;
 		}
@@ -673,7 +673,7 @@ public class Game : MonoBehaviour {
 	}
 	
 	private void UpdateCar(){
-		Car.UpdateActiveCars (cameraTrans.position.z - 100f);
+		Car.UpdateActiveCars (cameraTrans.position.z - Global.DISPOSE_NPC_DIS);
 		npcLastGenerateTime += Time.deltaTime;
 		policeLastActiveTime += Time.deltaTime;
 		if(npcLastGenerateTime > 0.7f){
@@ -737,8 +737,8 @@ public class Game : MonoBehaviour {
 	/// Each coin adds 5 to both the on-screen count and the saved gold.
 	/// </summary>
 	private static void GetCoin(Item item, bool destroyFlag = true){
-		_instance.ui.gold += 5;
-		LocalDB.gold += 5;
+		_instance.ui.gold += Global.COIN;
+		LocalDB.gold += Global.COIN;
 		item.transform.parent = Camera.main.transform;
 		Vector3 pos = item.transform.localPosition;
 		item.Dispose();
@@ -789,9 +789,9 @@ public class Game : MonoBehaviour {
 			}
 			_curSpeedState = value;
 			if(value == SPEED_STATE.SPEED_UP){//加速
-				Facade.Instance.SendNotification(3, Global.AU_GAME.run);
+				Facade.Instance.SendNotification(Notifications.PLAY_MUSIC, Global.AU_GAME.run);
 			}else{
-				Facade.Instance.SendNotification(2, Global.AU_GAME.run);//播放背景音乐
+				Facade.Instance.SendNotification(Notifications.STOP_SOUND, Global.AU_GAME.run);
 			}
 		}
 	}
@@ -943,7 +943,7 @@ public class Game : MonoBehaviour {
 	public void StartCountDown () {
 		state = ST_COUNTDOWN;
 		SetCarUnHiding();
-		Facade.Instance.SendNotification(0);
+		Facade.Instance.SendNotification(Notifications.SHOW_COUNTDOWN);
 	}
 	
 	public void RestartGame(){
@@ -985,7 +985,7 @@ public class Game : MonoBehaviour {
 	public void StartGame () {
 		state = ST_RUN;
 		ui.StartGame ();
-		Facade.Instance.SendNotification(4);
+		Facade.Instance.SendNotification(Notifications.PLAY_BGMUSIC);
 		gameStartZ = mycarTrans.position.z;
 		generateCheckStation();
 	}
@@ -1037,10 +1037,10 @@ public class Game : MonoBehaviour {
 				Global.m_gamePause = false;
 				curSpeedState = SPEED_STATE.NORMAL;
 				_curState = -1;
-				Facade.Instance.SendNotification(19);
+				Facade.Instance.SendNotification(Notifications.GAME_OVER);
 				break;
 			case ST_AFTER_COLLIDE:
-				Facade.Instance.SendNotification(1, Global.AU_GAME.collision);
+				Facade.Instance.SendNotification(Notifications.PLAY_SOUND, Global.AU_GAME.collision);
 				speed_after_collide = 20f;
 				scene.RemoveItemCollider ();
 				moveSpeed = new Vector3 (0f, 0f, Global.instance.myCars[LocalDB.selectCar].minSpeed);
@@ -1073,7 +1073,7 @@ public class Game : MonoBehaviour {
 		// only when the row is used up.
 		if(npcRoadPosIdxMark.Count < 1){
 			//生成概率
-			float rate = (Global.m_distance - lastDieDistance) / Global.instance.addNpcRateDis * 0.05f + Global.instance.minGenerateNpcRate;
+			float rate = (Global.m_distance - lastDieDistance) / Global.instance.addNpcRateDis * Global.GENERATE_NPC_RATE_ADD + Global.instance.minGenerateNpcRate;
 			if(rate > Global.instance.maxGenerateNpcRate) {
 				rate = Global.instance.maxGenerateNpcRate;
 			} else if(rate < Global.instance.minGenerateNpcRate) {
@@ -1228,7 +1228,7 @@ public class Game : MonoBehaviour {
 		}
 	}
 	public void refuel() {
-		totalFuel += 100f;
+		totalFuel += Global.STATION_FUEL;
 		if(totalFuel > maxFuel) {
 			totalFuel = maxFuel;
 		}

@@ -96,7 +96,7 @@ public class IceSoundManager : MonoBehaviour {
                     nameLength=name.Length;
                     // Drops the 13-character prefix and the closing "]": "[AudioPlayer:bgm]"
                     // (length 17) gives Substring(13, 3) = "bgm".
-                    channel=name.Substring(13,nameLength-14);
+                    channel=name.Substring(PATTERN_START.Length,nameLength-PATTERN_START.Length-1);
                     if(!channels.Contains(channel)){
                         if(audioPlayers.ContainsKey(channel)){
                             audioPlayers.Remove(channel);

@@ -61,7 +61,7 @@ public class Item : DeObject
         // Deactivating hands the object back to the pool under the same 300 + Type key that Init
         // and CreateInstance use.
         if (!value)
-            SafeObjPool<GameObject>.Add(300 + Type, transform.gameObject);
+            SafeObjPool<GameObject>.Add(Global.P_ITEM + Type, transform.gameObject);
     }
 
     public void MoveTo(Transform target)
@@ -106,7 +106,7 @@ public class Item : DeObject
 
         // Type 4 does not spin; instead it shows a warning marker at its x once, when it is
         // between 0 and 400 units ahead of the player car.
-        if (this.Type == 4) {
+        if (this.Type == Global.ITEM_OBSTACLE) {
             if (!isShowAttention) {
                 float z = transform.position.z - Game.Instance.mycarTrans.position.z;
                 if (z > 0 && z <= 400) {
@@ -158,7 +158,7 @@ public class Item : DeObject
         {
             // Pool key is 300 + index into Global.ITEM_NAME, with Global.P_SIZE_ITEM giving each
             // pool's size.
-            int itemType = 300 + i;
+            int itemType = Global.P_ITEM + i;
             int cacheSize = Global.P_SIZE_ITEM[i];
             SafeObjPool<GameObject>.Init(itemType, cacheSize, false);
             for (int j = 0; j < cacheSize; j++)
@@ -172,7 +172,7 @@ public class Item : DeObject
 
     public static Item CreateInstance(int type, Vector3 pos)
     {
-        GameObject gameObject = SafeObjPool<GameObject>.Get(300 + type);
+        GameObject gameObject = SafeObjPool<GameObject>.Get(Global.P_ITEM + type);
         // Returns null when the pool for this type is empty, so callers must check.
         if (gameObject == null) {
             return null;

@@ -1216,7 +1216,7 @@ public class LSTurret : MonoBehaviour
 	{
 		// Elevation of the objective in degrees, negated to match the sign of rotation about the
 		// right axis, where a negative angle raises the cannon.
-		float frontObjectiveAngle = -Mathf.Atan2(linear.y,Mathf.Sqrt((linear.x * linear.x) + (linear.z * linear.z))) * 57.2957795f;
+		float frontObjectiveAngle = -Mathf.Atan2(linear.y,Mathf.Sqrt((linear.x * linear.x) + (linear.z * linear.z))) * Mathf.Rad2Deg;
 			
 		float currentAngle = frontObjectiveAngle - currentRotation.x;
 		
@@ -1671,7 +1671,7 @@ public class LSTurret : MonoBehaviour
 			
 			yaw = Vector3.Angle(new Vector3(forward.x,0.0f,forward.z),new Vector3(localVectorToEnemy.x,0.0f,localVectorToEnemy.z)) * Mathf.Sign(localVectorToEnemy.x);
 			
-			float deltaPitch = Mathf.Atan2(localVectorToEnemy.y,Mathf.Sqrt((localVectorToEnemy.x * localVectorToEnemy.x) + (localVectorToEnemy.z * localVectorToEnemy.z))) * 57.2957795f;
+			float deltaPitch = Mathf.Atan2(localVectorToEnemy.y,Mathf.Sqrt((localVectorToEnemy.x * localVectorToEnemy.x) + (localVectorToEnemy.z * localVectorToEnemy.z))) * Mathf.Rad2Deg;
 			
 			// The yaw limits are skipped only for the exact -180/180 span. The pitch limits always
 			// apply.

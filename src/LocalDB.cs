@@ -110,9 +110,9 @@ public sealed class LocalDB
         rankList.Add(v);
         rankList.Sort(_compareTo);
         // Keep the 20 highest scores; the list is sorted descending first.
-        int remove = rankList.Count - 20;
+        int remove = rankList.Count - Global.MAX_RANK_SIZE;
         if (remove > 0)
-            rankList.RemoveRange(20, remove);
+            rankList.RemoveRange(Global.MAX_RANK_SIZE, remove);
 
         PlayerPrefs.SetString(RANK_LIST, JsonMapper.ToJson(rankList));
         Debug.Log(PlayerPrefs.GetString(RANK_LIST));

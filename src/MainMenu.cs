@@ -5,7 +5,7 @@ using NorvaDex.Interfaces;
 public class MainMenu : BaseUI {
     private static bool firstEnter = true;
     void Awake() {
-		Application.targetFrameRate = 30;
+		Application.targetFrameRate = Global.FRAME_RATE;
         LocalDB.Init();
 		RiseSdk.Instance.Init();
     }

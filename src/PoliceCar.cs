@@ -22,7 +22,7 @@ public class PoliceCar : Car
     private static float _lastDeactiveTime = 0;
 
     public PoliceCar(Transform trans)
-        : base(5, trans)
+        : base(Global.POLICE_CAR_TYPE, trans)
     {
         SetActive(false);
         isPolice = true;
@@ -74,7 +74,7 @@ public class PoliceCar : Car
                 case ST_CHASE:
                     soundOff = LocalDB.soundOff;
                     // Chasing runs 20 faster than the player so it catches up from behind.
-                    Speed = Game.Instance.moveSpeed.z + 20;
+                    Speed = Game.Instance.moveSpeed.z + Global.POLICE_CHASE_DIS_SPEED;
                     break;
                 case ST_OVERTAKE:
                     soundOff = LocalDB.soundOff;
@@ -131,13 +131,13 @@ public class PoliceCar : Car
                         if (UnityEngine.Random.Range(0, 1.0f) < 0.7f)
                             state = ST_OVERTAKE;
                         else
-                            _keepChaseTime = Time.time + UnityEngine.Random.Range(2.0f, 4.0f);
+                            _keepChaseTime = Time.time + UnityEngine.Random.Range(Global.MIN_KEEP_CHASE_TIME, Global.MAX_KEEP_CHASE_TIME);
                     }
 					takeDifferentRoadToPlayer();
                 }
                 else
                 {
-                    Speed = carspeedz + 20;
+                    Speed = carspeedz + Global.POLICE_CHASE_DIS_SPEED;
                 }
                 break;
             case ST_OVERTAKE:      //超车
@@ -164,7 +164,7 @@ public class PoliceCar : Car
                     else
                     {
                         Turn(Car.TURN_DIR.NORMAL);
-                        Speed = carspeedz + 20;
+                        Speed = carspeedz + Global.POLICE_CHASE_DIS_SPEED;
                     }
                     updateRoadIdx(convertPosToRoadIdx(mycarTrans.position));
                 }
@@ -177,7 +177,7 @@ public class PoliceCar : Car
                         Speed = carspeedz;
                         takeDifferentRoadToPlayer();
                     }
-                    Speed = carspeedz + 20;
+                    Speed = carspeedz + Global.POLICE_CHASE_DIS_SPEED;
                 }
                 break;
             case ST_OVERHEAD:   //超过player
@@ -252,7 +252,7 @@ public class PoliceCar : Car
             if (car == this) continue;
             if (car.collider.bounds.Intersects(collider.bounds))
             {
-                Facade.Instance.SendNotification(1, Global.AU_GAME.collision);
+                Facade.Instance.SendNotification(Notifications.PLAY_SOUND, Global.AU_GAME.collision);
                 IsCollider = true;
                 Speed = 0;
                 car.IsCollider = true;
@@ -317,7 +317,7 @@ public class PoliceCar : Car
         float px = transform.position.x - Game.Instance.mycarTrans.position.x;
         // Only reacts when within 2.1 units of the player's x; at an edge lane it shifts two lanes
         // inward instead of one.
-        if (Mathf.Abs(px) < 2.1f)
+        if (Mathf.Abs(px) < Global.CHECK_TURN_MIN_DIS_X)
         {
             int idx = convertPosToRoadIdx(transform.position);
             if (px > 0)
