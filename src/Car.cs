@@ -281,7 +281,7 @@ abstract public class Car : DeObject
         float Z_OFFSET = Global.instance.npcRowDis*0.4f;
         float curPosX = transform.position.x;
         for(int i = activeCars.Count-1; i>=0; i--){
-            car = (Car)activeCars[i];
+            car = activeCars[i];
             if (car == null || car.transform == null) {
                 activeCars.RemoveAt (i);
                 continue;
@@ -369,7 +369,7 @@ abstract public class Car : DeObject
         Car car = null;
         for (int i = activeCars.Count-1; i >= 0; i-- )
         {
-            car = (Car)activeCars[i];
+            car = activeCars[i];
             if (car == null || car.transform == null) {
                 activeCars.RemoveAt (i);
                 continue;
@@ -436,7 +436,7 @@ abstract public class Car : DeObject
         Car car = null;
         for (int i = activeCars.Count-1; i >= 0; i--)
         {
-            car = (Car)activeCars[i];
+            car = activeCars[i];
             if (car == null || car.transform == null) {
                 activeCars.RemoveAt (i);
                 continue;
@@ -474,7 +474,7 @@ abstract public class Car : DeObject
         Car car = null;
         for (int i = activeCars.Count-1; i >= 0; i--)
         {
-            car = (Car)activeCars[i];
+            car = activeCars[i];
             if (car == null || car.transform == null) {
                 activeCars.RemoveAt (i);
                 continue;
@@ -499,7 +499,7 @@ abstract public class Car : DeObject
         Car car = null;
         for (int i = activeCars.Count-1; i >= 0; i--)
         {
-            car = (Car)activeCars[i];
+            car = activeCars[i];
             if (car == null || car.transform == null)
             {
                 activeCars.RemoveAt(i);
@@ -542,8 +542,7 @@ abstract public class Car : DeObject
     {
         // Each lane further right adds npcPerRoadSpeed on top of the selected player car's
         // minSpeed; lane 0 gets one step, lane 2 gets three.
-        float tempSpeed = (Global.instance.myCars[LocalDB.selectCar].minSpeed + Global.instance.npcPerRoadSpeed * (curRoadIdx+1));
-        return tempSpeed;
+        return (Global.instance.myCars[LocalDB.selectCar].minSpeed + Global.instance.npcPerRoadSpeed * (curRoadIdx+1));
     }
 
     /// <summary>
@@ -552,8 +551,7 @@ abstract public class Car : DeObject
     /// <returns></returns>
     public float getCarRoadPosX()
     {
-        float tempPos = (Global.CAR_ROAD_POS_IDX[curRoadIdx] + roadPosIdxOffset) * Global.ROAD_PER_WIDTH;
-        return tempPos;
+        return (Global.CAR_ROAD_POS_IDX[curRoadIdx] + roadPosIdxOffset) * Global.ROAD_PER_WIDTH;
     }
 
     /// <summary>

@@ -168,7 +168,7 @@ public class DragRotate : MonoBehaviour {
 		float delatTime = Time.time - lastDragTime;
 		lastDragTime = Time.time;
 		// Stored in degrees per second; DragEnd averages these.
-		lastAngularSpeeds.Push (delta / (float)delatTime);
+		lastAngularSpeeds.Push (delta / delatTime);
 	}
 
 	public void DragEnd(BaseEventData eventData)
@@ -188,7 +188,7 @@ public class DragRotate : MonoBehaviour {
 		}
 		float newSpeed = 0f;
 		if (count > 0) {
-			newSpeed = speed / (float)count;
+			newSpeed = speed / count;
 			// Rigidbody angular velocity is in radians per second, so the averaged
 			// degrees-per-second drag speed is converted: 180 deg/s becomes about 3.14 rad/s.
 			newSpeed = newSpeed * 2f * 3.1415926f / (360f);

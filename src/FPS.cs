@@ -30,12 +30,9 @@ public class FPS : MonoBehaviour
         frames++;
         if (timeleft <= 0.0)
         {
-            float fpx = accum / (float)frames;
-            string fp = string.Format("{0:F2}", fpx);
-            string str = fp;
+            float fpx = accum / frames;
             // Used heap size in bytes divided by 1048576 gives whole megabytes, truncated.
-            fp = str + " / " + (Profiler.usedHeapSize / BytesPerMegabyte) + "MB";
-            s = fp;
+            s = string.Format("{0:F2}", fpx) + " / " + (Profiler.usedHeapSize / BytesPerMegabyte) + "MB";
             timeleft = updateInterval;
             accum = 0f;
             frames = 0;

@@ -156,8 +156,7 @@ public class Game : MonoBehaviour {
 	}
 
 	private Vector3 GetScreenPoint(Vector3 worldPoint){
-		Vector3 _screenPoint = Camera.main.WorldToScreenPoint(worldPoint);
-		return _screenPoint;
+		return Camera.main.WorldToScreenPoint(worldPoint);
 	}
 
 	void Update () {
@@ -586,10 +585,8 @@ public class Game : MonoBehaviour {
 	}
 	
 	public void SetCarHiding() {
-		string shaderName = null;
 		for (int i = mycarAllMaterials.Count-1; i >= 0; i--) {
 			if(mycarAllMaterials[i] != null) {
-				shaderName = mycarAllMaterials[i].shader.name;
 				mycarAllMaterials[i].shader = alphaColor_shader;
 				mycarAllMaterials[i].SetColor("_TintColor",new Color(1,1,1,0.2f));
 			}
@@ -708,8 +705,7 @@ public class Game : MonoBehaviour {
 			float maxValue = maxSpeed;
 			value.z = (value.z > maxValue) ? maxValue : (value.z < 0)? 0 : value.z;
 			_moveSpeed = value;
-			float speed_value = _moveSpeed.z;
-			_instance.ui.speed = speed_value;
+			_instance.ui.speed = _moveSpeed.z;
 			speedPointer.localEulerAngles = new Vector3(0f, 0f, -_moveSpeed.z);
 		}
 	}
@@ -740,7 +736,6 @@ public class Game : MonoBehaviour {
 		_instance.ui.gold += Global.COIN;
 		LocalDB.gold += Global.COIN;
 		item.transform.parent = Camera.main.transform;
-		Vector3 pos = item.transform.localPosition;
 		item.Dispose();
 		_instance.scene.list_items.Remove(item);
 	}
@@ -856,10 +851,9 @@ public class Game : MonoBehaviour {
 		Renderer ren = obj.GetComponent<Renderer>();
 
 		if (ren != null) {
-			Material m = null;
 			// Renderer.material gives this renderer its own material instance, so the shader swaps
 			// touch only the player car.
-			m = ren.material;
+			Material m = ren.material;
 			mycarAllMaterials.Add(m); 
 			mycarOriginShaders.Add(m.shader);
 		}
@@ -1114,7 +1108,7 @@ public class Game : MonoBehaviour {
 			}
 		}
 		if(result == null) {
-			result = GameObject.Instantiate(Global.instance.npcCarPrefabs[idx].transform) as Transform;
+			result = GameObject.Instantiate(Global.instance.npcCarPrefabs[idx].transform);
 			// The clone is renamed to the prefab name so recycleNpcCar files it under the same
 			// objPool key that getNpcCar looks up.
 			result.name = name;
@@ -1185,7 +1179,7 @@ public class Game : MonoBehaviour {
 			}
 		}
 		if(station == null) {
-			station = GameObject.Instantiate(Global.instance.checkStations[checkStationIdx].station) as Transform;
+			station = GameObject.Instantiate(Global.instance.checkStations[checkStationIdx].station);
 			station.name = name;
 		}
 		if(!checkStations.Contains(station)) {

@@ -41,7 +41,7 @@ public class LSBullet : MonoBehaviour
 	
 	void BulletUpdate()
 	{
-		float delta =(float) Time.realtimeSinceStartup - start;
+		float delta = Time.realtimeSinceStartup - start;
 		if(delta < lifeTime)
 		{
 			// Only the first second is guided, while the target lives; after it the bullet flies on.

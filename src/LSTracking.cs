@@ -116,7 +116,7 @@ public class LSTracking : MonoBehaviour
     /// </summary>
     private float Pitch2Angle(Vector3 vector)
     {
-        return (float)-Mathf.Atan2(vector.y, Mathf.Sqrt(vector.x * vector.x + vector.z * vector.z)) * Mathf.Rad2Deg;
+        return -Mathf.Atan2(vector.y, Mathf.Sqrt(vector.x * vector.x + vector.z * vector.z)) * Mathf.Rad2Deg;
     }
     
     private float DeltaPitch(Vector3 origine, Vector3 destination)
@@ -135,7 +135,7 @@ public class LSTracking : MonoBehaviour
 		v.y = 0f;
 		v.z = vector.z;
 		v.Normalize();
-        float yawAngle = (float)Mathf.Acos(v.x) * Mathf.Rad2Deg;
+        float yawAngle = Mathf.Acos(v.x) * Mathf.Rad2Deg;
 
         if (vector.z >= 0)
         {

@@ -1374,9 +1374,8 @@ public class LSTurret : MonoBehaviour
 
 		// Bullet lifetime is how long it takes to cross the detection radius. E.g. radius 2 at
 		// speed 10 lives 0.2 s.
-		float diameter  = detectionRadius  / bulletSpeed;
 	
-		bullet.lifeTime = diameter;
+		bullet.lifeTime = detectionRadius / bulletSpeed;
 		bullet.turret = gameObject;
 		bullet.enemyLayer = (targetLayer|occluderMask);	
 		bullet.usePhysic = targetPhysic;

@@ -39,7 +39,7 @@ public class ObjGenerator : MonoBehaviour
             while (num-- > 0)
             {
                 // The integer Range excludes Count, so the index stays below the list size.
-                g_obj = UnityEngine.GameObject.Instantiate(Prefebs[UnityEngine.Random.Range(0, Prefebs.Count)]) as GameObject;
+                g_obj = UnityEngine.GameObject.Instantiate(Prefebs[UnityEngine.Random.Range(0, Prefebs.Count)]);
                 pos.x = UnityEngine.Random.Range(bounds.min.x, bounds.max.x);
                 pos.y = UnityEngine.Random.Range(bounds.min.y, bounds.max.y);
                 pos.z = UnityEngine.Random.Range(bounds.min.z, bounds.max.z);

@@ -62,7 +62,7 @@ public class TouchLine
 			DestroyLineObjs();	
 		}
 
-		GameObject tempLineObj = (GameObject)GameObject.Instantiate(lineOrigObj);
+		GameObject tempLineObj = GameObject.Instantiate(lineOrigObj);
 		tempLineObj.name = "LineSeg" + lineSegIdx;
 		tempLineObj.transform.parent = lineParentObj.transform;
 		tempLineObj.transform.rotation = lineParentObj.transform.rotation;
@@ -127,10 +127,9 @@ public class TouchLine
 	{
 		// Passes the camera's own z as the depth, so the result depends on the camera setup rather
 		// than a fixed distance.
-		Vector3 tempWorldVec = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, 
-		                                                                  Input.mousePosition.y,
-		                                                                  Camera.main.transform.position.z));
-		return tempWorldVec;
+		return Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, 
+		                                                  Input.mousePosition.y,
+		                                                  Camera.main.transform.position.z));
 	}
 
 	/// <summary>
@@ -162,8 +161,7 @@ public class TouchLine
 	/// <param name="worldPoint">World point.</param>
 	public static Vector3 GetScreenPoint(Vector3 worldPoint)
 	{
-	 	Vector3 tempVec = Camera.main.WorldToScreenPoint(worldPoint);
-		return tempVec;
+	 	return Camera.main.WorldToScreenPoint(worldPoint);
 	}
 
 	/// <summary>
@@ -406,7 +404,6 @@ public class TouchLine
 	/// <param name="_tempVec">_temp vec.</param>
 	private Vector3 GetReversePointYZ(Vector3 _tempVec)
 	{
-		Vector3 yzVec = new Vector3(_tempVec.x, _tempVec.z, _tempVec.y);
-		return yzVec;
+		return new Vector3(_tempVec.x, _tempVec.z, _tempVec.y);
 	}
 }
