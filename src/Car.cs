@@ -600,13 +600,13 @@ abstract public class Car : DeObject
         Vector3 curVect = transform.position;
         Vector3 otherVect;
         Car tempCar = null;
-        bool check1 = true;
-        bool check2 = true;
+        bool canTurnLeft = true;
+        bool canTurnRight = true;
 
         // With forceTurn the lane choice is made even with no car in the same lane nearby.
         bool xCheck = forceTurn;
         Vector3 tempV3;
-        float zz = collider.size.z;
+        float carLength = collider.size.z;
         for (int i = activeCars.Count-1; i >=0 ; i--)
         {
             tempCar = activeCars[i];
@@ -625,16 +625,16 @@ abstract public class Car : DeObject
                     xCheck = true;
                 }
                 // A car overlapping in z (within this car's collider length) blocks a side:
-                // anything with dx under 5.2 clears check1, over -5.2 clears check2.
-                if (tempV3.z > -zz && Mathf.Abs(tempV3.z) < zz)
+                // anything with dx under 5.2 clears canTurnLeft, over -5.2 clears canTurnRight.
+                if (tempV3.z > -carLength && Mathf.Abs(tempV3.z) < carLength)
                 {
                     if(tempV3.x < 5.2f)
                     {
-                        check1 = false;
+                        canTurnLeft = false;
                     }
                     if (tempV3.x > -5.2f)
                     {
-                        check2 = false;
+                        canTurnRight = false;
                     }
                 }
             }
@@ -647,15 +647,15 @@ abstract public class Car : DeObject
 
             if (curRoadIdx == 0)
             {
-                check1 = false;
+                canTurnLeft = false;
             }
             else if (curRoadIdx == Global.CAR_ROAD_POS_IDX.Length - 1)
             {
-                check2 = false;
+                canTurnRight = false;
             }
             
             //左右都可以的情况;
-            if (check1 && check2)
+            if (canTurnLeft && canTurnRight)
             {
                 // Range(1, 10) with ints gives 1 to 9, so 1 to 4 picks right: 4 in 9.
                 if (UnityEngine.Random.Range(1, 10) < 5)
@@ -683,11 +683,11 @@ abstract public class Car : DeObject
                         resultVal = 0;
                     }
                 }
-            }else if (check1)
+            }else if (canTurnLeft)
             {
                 resultVal = -1;
             }
-            else if (check2)
+            else if (canTurnRight)
             {
                 resultVal = 1;
             }

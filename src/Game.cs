@@ -320,16 +320,16 @@ public class Game : MonoBehaviour {
 		acc_DirX = sense_x;
 		
 		float acc_x_tmp = sense_x;
-		float test2 = 0.01f;
-		if(Mathf.Abs(acc_x_tmp) >= test2){
+		float deadZone = 0.01f;
+		if(Mathf.Abs(acc_x_tmp) >= deadZone){
 			if(acc_x_tmp > 0){
-				acc_x_tmp  -= test2;
+				acc_x_tmp  -= deadZone;
 				if(acc_x_tmp < 0){
 					acc_x_tmp = 0;
 				}
 			}
 			else if(acc_x_tmp <= 0){
-				acc_x_tmp += test2;
+				acc_x_tmp += deadZone;
 				if(acc_x_tmp > 0){
 					acc_x_tmp = 0;
 				}

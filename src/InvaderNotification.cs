@@ -67,7 +67,7 @@ public class InvaderNotification : MonoBehaviour
     void OnGUI()
     {
         GUI.Box(new Rect(Screen.width - 255, 5, 250, 210), "Messages received by the purple invader");
-        float gg = 0f;
+        float alpha = 0f;
         // Only one entry is dropped per OnGUI call, which runs several times a frame, so a burst
         // shrinks back to ten within a frame or two.
         if (messages.Count > 10)
@@ -79,14 +79,14 @@ public class InvaderNotification : MonoBehaviour
         {
             // Alpha grows with index, so the oldest line (i = 0) is invisible and the newest (i =
             // 9) has alpha 0.9.
-            gg = i / 10f;
+            alpha = i / 10f;
             switch(messages[i].type)
             {
-                case 0: GUI.color = new Color(0.3f,0.3f,0.3f,gg); break;
-                case 1: GUI.color = new Color(0f, 1f, 1f, gg); break;
-                case 2: GUI.color = new Color(0f, 1f, 1f, gg); break;
-                case 3: GUI.color = new Color(1f, 1f, 0.5f, gg); break;
-                case 4: GUI.color = new Color(1f, 0.5f, 0, gg); break;
+                case 0: GUI.color = new Color(0.3f,0.3f,0.3f,alpha); break;
+                case 1: GUI.color = new Color(0f, 1f, 1f, alpha); break;
+                case 2: GUI.color = new Color(0f, 1f, 1f, alpha); break;
+                case 3: GUI.color = new Color(1f, 1f, 0.5f, alpha); break;
+                case 4: GUI.color = new Color(1f, 0.5f, 0, alpha); break;
             }
             GUI.Label(new Rect(Screen.width - 250, 10 + 20 * i, 300, 20), messages[i].text);
         }

@@ -75,15 +75,15 @@ public class LSTracking : MonoBehaviour
 			// vector then.
 			float yaw   = MinYawAngle(velocity, toTarget);
 			float pitch = DeltaPitch(velocity, toTarget);
-			float roll = 0;
+			float yawRate = 0;
 			float step = usePhysic ? Time.fixedDeltaTime : Time.smoothDeltaTime;
 
 			// Only the sign of the error is used, so the turn rate is always roationSpeed degrees
 			// per second on yaw and half of that on pitch.
-			roll += Mathf.Sign(yaw) * roationSpeed * -1;
+			yawRate += Mathf.Sign(yaw) * roationSpeed * -1;
 			pitch = Mathf.Sign(pitch) * roationSpeed/2;
 			
-			euler.y += roll*step;
+			euler.y += yawRate*step;
 			euler.x += pitch*step;
 			trans.rotation = Quaternion.Euler(euler);
 			
@@ -160,8 +160,8 @@ public class LSTracking : MonoBehaviour
     /// </summary>
     private float MinYawAngle(Vector3 origine, Vector3 destination)
     {
-        float yavDestination = Yaw2Angle(origine);
-        float yavActualOrientation = Yaw2Angle(destination);
-        return Mathf.DeltaAngle(yavDestination, yavActualOrientation);
+        float originYaw = Yaw2Angle(origine);
+        float destinationYaw = Yaw2Angle(destination);
+        return Mathf.DeltaAngle(originYaw, destinationYaw);
     }
 }

@@ -1611,9 +1611,9 @@ public class LSTurret : MonoBehaviour
 
 	void RadarScan()
 	{
-		float tmp = float.PositiveInfinity;
+		float nearestSqrDistance = float.PositiveInfinity;
 
-		int mem = -1;
+		int nearestIndex = -1;
 		
 		Collider[] col = Physics.OverlapSphere(canonAxis.position, detectionRadius,targetLayer);
 			
@@ -1627,25 +1627,25 @@ public class LSTurret : MonoBehaviour
 			{
 				if(col[i].transform.gameObject.tag == targetTag || targetTag == "")
 				{	
-					// Picks the nearest candidate, since tmp starts at infinity. The radius check
-					// repeats the one in TargetInRange.
-					if(sqrDistance < tmp && sqrDistance < (detectionRadius * detectionRadius))
+					// Picks the nearest candidate, since nearestSqrDistance starts at infinity. The radius
+					// check repeats the one in TargetInRange.
+					if(sqrDistance < nearestSqrDistance && sqrDistance < (detectionRadius * detectionRadius))
 					{
-						 tmp = sqrDistance;
-						 mem = i;
+						 nearestSqrDistance = sqrDistance;
+						 nearestIndex = i;
 					}
 				}
 			}
 		}
 		
-		if(mem == -1)
+		if(nearestIndex == -1)
 		{
 			// No candidate clears target without sending unlock messages.
 			target = null;
 		}
-		else if(mem > -1 && col[mem].transform.gameObject != target)
+		else if(nearestIndex > -1 && col[nearestIndex].transform.gameObject != target)
 		{
-			AssignTarget(col[mem].transform.gameObject);
+			AssignTarget(col[nearestIndex].transform.gameObject);
 		} 
 
 	}

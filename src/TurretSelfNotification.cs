@@ -97,7 +97,7 @@ public class TurretSelfNotification : MonoBehaviour
 	void OnGUI()
 	{
 		GUI.Box(new Rect(5,5,250, 210), "Messages received by the turret");
-		float gg =0f;
+		float alpha =0f;
 		// Only one entry is dropped per OnGUI call, so the list returns to ten entries over the
 		// next few GUI passes.
 		if(messages.Count > 10)
@@ -109,18 +109,18 @@ public class TurretSelfNotification : MonoBehaviour
 		{
 			// Alpha grows with index, so the oldest line is fully transparent and the newest has
 			// alpha 0.9.
-			gg = i/10f;
+			alpha = i/10f;
 			switch(messages[i].type)
 			{
-				case 0: GUI.color = new Color(0.3f,0.3f,0.3f,gg); break;
-				case 1: GUI.color = new Color(0f, 1f, 1f, gg); break;
-				case 2: GUI.color = new Color(0f, 1f, 1f, gg); break;
-				case 3: GUI.color = new Color(0.5f, 0.5f, 0.5f, gg); break;
-				case 4: GUI.color = new Color(1f, 1f, 0f, gg); break;
-				case 5: GUI.color = new Color(0f, 1f, 0f, gg); break;
-				case 6: GUI.color = new Color(1f, 0.5f, 0f, gg); break;
-				case 7: GUI.color = new Color(1f, 0f, 0f, gg); break;
-				case 8: GUI.color = new Color(0f, 1f, 0f, gg); break;
+				case 0: GUI.color = new Color(0.3f,0.3f,0.3f,alpha); break;
+				case 1: GUI.color = new Color(0f, 1f, 1f, alpha); break;
+				case 2: GUI.color = new Color(0f, 1f, 1f, alpha); break;
+				case 3: GUI.color = new Color(0.5f, 0.5f, 0.5f, alpha); break;
+				case 4: GUI.color = new Color(1f, 1f, 0f, alpha); break;
+				case 5: GUI.color = new Color(0f, 1f, 0f, alpha); break;
+				case 6: GUI.color = new Color(1f, 0.5f, 0f, alpha); break;
+				case 7: GUI.color = new Color(1f, 0f, 0f, alpha); break;
+				case 8: GUI.color = new Color(0f, 1f, 0f, alpha); break;
 			}
             GUI.Label(new Rect(10, 10 + 20 * i, 300, 20), messages[i].text);
 		}
