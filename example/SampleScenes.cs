@@ -40,13 +40,13 @@ public static class SampleScenes
         cam.transform.position = new Vector3(0, 0, -10);
         cam.SetActive(true);
 
-        // S1 timers: IceTimer.instance and DelayInvoke.delayDo find these hosts.
+        // Timers: IceTimer.instance and DelayInvoke.delayDo find these hosts.
         GameObject timers = Build.Root("Timers");
         Build.Add<IceTimer>(Build.Obj("IceTimer", timers.transform));
         Build.Add<DelayInvoke>(Build.Obj("DelayInvoke", timers.transform));
         timers.SetActive(true);
 
-        // S3 a row of items that the container chains and lays out downwards.
+        // A row of items that the container chains and lays out downwards.
         GameObject items = Build.Root("Items");
         items.transform.position = new Vector3(-6, 3, 5);
         for (int i = 0; i < 5; i++) Build.Obj("Item" + i, items.transform);
@@ -55,7 +55,7 @@ public static class SampleScenes
         container.dir = CommonEnum.DIR.DOWN;
         items.SetActive(true);
 
-        // S4 AudioPlayer (its Awake makes Sound/<clip> and Music/<clip>); S5 IceSoundManager with two channels
+        // AudioPlayer (its Awake makes Sound/<clip> and Music/<clip>); IceSoundManager with two channels
         // that the scene holds and "ui", which it creates.
         GameObject audio = Build.Root("Audio");
         AudioPlayer player = Build.Add<AudioPlayer>(Build.Obj("AudioPlayer", audio.transform));
@@ -67,7 +67,7 @@ public static class SampleScenes
         Build.Add<IceSoundManager>(manager).channels = new List<string> { "bgm", "sfx", "ui" };
         audio.SetActive(true);
 
-        // S6 motion. The camera ray through the screen centre hits AutoRotate's box (mouse flick).
+        // Motion. The camera ray through the screen centre hits AutoRotate's box (mouse flick).
         GameObject motion = Build.Root("Motion");
         GameObject rotObj = Build.Obj("AutoRotate", motion.transform);
         AutoRotate rot = Build.Add<AutoRotate>(rotObj);
@@ -103,7 +103,7 @@ public static class SampleScenes
         gen.Prefebs = new List<GameObject> { cube, sphere };
         motion.SetActive(true);
 
-        // S7 display.
+        // Display.
         GameObject display = Build.Root("Display");
         GameObject strip = Build.Obj("AnimateTexture", display.transform, 0, 0, 50);
         Build.Add<Renderer>(strip).sharedMaterial = Build.Mat("Strip");
@@ -140,7 +140,7 @@ public static class SampleScenes
         Build.Add<SampleInfo>(Build.Obj("SampleInfo", display.transform));
         display.SetActive(true);
 
-        // S10 the framework's MonoBehaviours (AsyncImageDownload makes its own host on first use).
+        // The framework's MonoBehaviours (AsyncImageDownload makes its own host on first use).
         GameObject framework = Build.Root("Framework");
         Build.Add<IceBehaviour>(Build.Obj("IceBehaviour", framework.transform));
         AsyncLoader loader = Build.Add<AsyncLoader>(Build.Obj("AsyncLoader", framework.transform));

@@ -80,8 +80,8 @@ public class TurretGui : MonoBehaviour
 
         GUI.Box(new Rect(5, Screen.height - 255, 130, 90), string.Empty);
         GUI.Label(new Rect(10, Screen.height - 250, 200, 25), "Max Life : " + gunTurret.MaxLife.ToString("f0"));
-        // Red only when life is exactly 0. The tint covers just the Life label, because line 293
-        // resets it.
+        // Red only when life is exactly 0. The tint covers the Life label and the Heal button, and
+        // is set back to white after them.
         if (gunTurret.Life == 0)
         {
             GUI.color = Color.red;
@@ -201,7 +201,7 @@ public class TurretGui : MonoBehaviour
         }
         GUI.color = Color.white;
 
-        // This magenta tint stays set after the method returns; OnGUI resets it at line 241.
+        // This magenta tint stays set after the method returns, until OnGUI resets it.
         GUI.color = new Color(1, 0, 1);
         
         if (GUI.Button(new Rect(Screen.width - 255, Screen.height - 30, 250, 25), "Spawn turret enemies missile"))

@@ -1,4 +1,4 @@
-// The race itself (R4-R9): countdown, driving, traffic and police, items, fuel and stations, pause; then the rules
+// The race itself: countdown, driving, traffic and police, items, fuel and stations, pause; then the rules
 // they rest on (lives, fuel, score, lanes, stations).
 using System;
 using System.Collections;
@@ -72,7 +72,7 @@ public class RaceDriveTests
     static bool Playing(string path) => GameObject.Find(path).GetComponent<AudioSource>().isPlaying;
 
     [Fact]
-    public void R4_CarDrivesInBehindTapToGo_ClickCountsDown_StartGameRunsWithMusic()
+    public void CarDrivesInBehindTapToGo_ClickCountsDown_StartGameRunsWithMusic()
     {
         Game g = Load();
         Run("click");
@@ -93,7 +93,7 @@ public class RaceDriveTests
     }
 
     [Fact]
-    public void R5_TiltSteersWithinTheRoad_NitroAndBrake_SpeedTextAndScore()
+    public void TiltSteersWithinTheRoad_NitroAndBrake_SpeedTextAndScore()
     {
         Game g = Load();
         Run("wait 1", "tap " + Ui + "NitroBtn", "tap " + Ui + "NitroBtn", "click"); // nitro during the countdown is ignored
@@ -133,7 +133,7 @@ public class RaceDriveTests
     }
 
     [Fact]
-    public void R6_NearMissesComboGold_HitAtSpeedCostsALife_SlowHitFlashes_NoLivesEndsTheRace()
+    public void NearMissesComboGold_HitAtSpeedCostsALife_SlowHitFlashes_NoLivesEndsTheRace()
     {
         Game g = Race(gl => gl.myCars[0].carLife = 2);
         Run("tap " + Ui + "NitroBtn", "wait 2.5");
@@ -176,7 +176,7 @@ public class RaceDriveTests
     }
 
     [Fact]
-    public void R6_TrafficRowsAhead_PoliceComesChasesOvertakesAndDropsBack()
+    public void TrafficRowsAhead_PoliceComesChasesOvertakesAndDropsBack()
     {
         Game g = Race(gl => { gl.policeCarActiveInterval = 1; gl.addNpcDis = 50; gl.myCars[0].maxFuel = 100; });
         Car police = null;
@@ -196,7 +196,7 @@ public class RaceDriveTests
     }
 
     [Fact]
-    public void R7_CoinsMagnetGodLifeAndObstacle()
+    public void CoinsMagnetGodLifeAndObstacle()
     {
         Game g = Race(gl => gl.myCars[0].maxFuel = 100); // a tank for the whole run
         Put(g, 0, 0, 10);
@@ -247,7 +247,7 @@ public class RaceDriveTests
     }
 
     [Fact]
-    public void R8_FuelDrains_StationBarFills_TheGateRefuelsAndPlacesTheNext_TheTankRunsDryAtTheLowestSpeed()
+    public void FuelDrains_StationBarFills_TheGateRefuelsAndPlacesTheNext_TheTankRunsDryAtTheLowestSpeed()
     {
         Game g = Race();
         Image fuel = At(Ui + "FuelBar").GetComponent<Image>();
@@ -267,7 +267,7 @@ public class RaceDriveTests
     }
 
     [Fact]
-    public void R9_EscapeOrThePauseButtonStopsTheRace()
+    public void EscapeOrThePauseButtonStopsTheRace()
     {
         foreach (string pause in new[] { "key Escape", "tap " + Ui + "PauseBtn" })
         {

@@ -1,4 +1,4 @@
-// The race's menu side (R1-R3, R10-R15): start-up and extra data, menu, loading, game over and ranks, revive and
+// The race's menu side: start-up and extra data, menu, loading, game over and ranks, revive and
 // gold by ads, sound, help, debug helpers; then the rules they rest on.
 using System;
 using System.IO;
@@ -61,7 +61,7 @@ public class RaceMenuTests
     }
 
     [Fact]
-    public void R1_StartUpStoresTheExtraDataAndShowsThePromotion()
+    public void StartUpStoresTheExtraDataAndShowsThePromotion()
     {
         string png = Path.Combine(Path.GetTempPath(), "race-menu-promo.png");
         File.WriteAllBytes(png, Convert.FromBase64String(Png));
@@ -84,7 +84,7 @@ public class RaceMenuTests
     }
 
     [Fact]
-    public void R2_MenuPlayShowsTheSavedGold_MoreReachesTheSdk_EscapeQuits()
+    public void MenuPlayShowsTheSavedGold_MoreReachesTheSdk_EscapeQuits()
     {
         Launch(() => PlayerPrefs.SetInt(".gold", LocalDB.SALT + 1234));
         Ready();
@@ -102,7 +102,7 @@ public class RaceMenuTests
     }
 
     [Fact]
-    public void R3_LoadingShowsThePercentUntilTheGameIsIn()
+    public void LoadingShowsThePercentUntilTheGameIsIn()
     {
         Launch();
         Ready();
@@ -118,7 +118,7 @@ public class RaceMenuTests
     }
 
     [Fact]
-    public void R10_GameOverSavesScoreAndGold_RankDlgListsTheRanks()
+    public void GameOverSavesScoreAndGold_RankDlgListsTheRanks()
     {
         Launch(() => PlayerPrefs.SetString(".ranklist", "[{\"name\":\"Ann\",\"score\":900000},{\"name\":\"Bob\",\"score\":1}]"));
         Game game = Race();
@@ -142,7 +142,7 @@ public class RaceMenuTests
     }
 
     [Fact]
-    public void R11_ReviveByAd_FailedToasts_FinishedHidesOverDlg_ResumeCountsDownAgain()
+    public void ReviveByAd_FailedToasts_FinishedHidesOverDlg_ResumeCountsDownAgain()
     {
         Launch();
         Game game = Race();
@@ -167,7 +167,7 @@ public class RaceMenuTests
     }
 
     [Fact]
-    public void R12_FreeGoldRateAndNotEnoughGoldDialogs()
+    public void FreeGoldRateAndNotEnoughGoldDialogs()
     {
         Launch();
         Ready();
@@ -200,7 +200,7 @@ public class RaceMenuTests
     }
 
     [Fact]
-    public void R13_SoundToggleSavesSwapsAndSilences_MusicAndSirenFollow()
+    public void SoundToggleSavesSwapsAndSilences_MusicAndSirenFollow()
     {
         World.Fresh();
         Console.SetIn(new StringReader("tap /Canvas/MainMenu/SoundBtn\n"));
@@ -229,7 +229,7 @@ public class RaceMenuTests
     }
 
     [Fact]
-    public void R14_HelpBackButtonAndEscapeReturnToTheMenu()
+    public void HelpBackButtonAndEscapeReturnToTheMenu()
     {
         Launch();
         Run("tap /Canvas/MainMenu/HelpBtn");
@@ -245,7 +245,7 @@ public class RaceMenuTests
     }
 
     [Fact]
-    public void R15_KeyTestMovesTheCar_GoldTestAddsOnEachStart()
+    public void KeyTestMovesTheCar_GoldTestAddsOnEachStart()
     {
         Launch();
         RaceScenes.GoldTestAmount = 250;

@@ -1,4 +1,4 @@
-// The samples program (S1..S10): one test per job on the "Samples" scene, then the rules these parts rest on.
+// The samples program: one test per feature on the "Samples" scene, then the rules these parts rest on.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,7 +34,7 @@ public class SampleTests
     }
 
     [Fact]
-    public void S1_TimerRunsItsRoundsThenCompletesAndDelayInvokeWaits()
+    public void TimerRunsItsRoundsThenCompletesAndDelayInvokeWaits()
     {
         Fresh();
         World.ResetStatics(typeof(IceTimer), "_instance", null); // as before any timer
@@ -53,7 +53,7 @@ public class SampleTests
     }
 
     [Fact]
-    public void S3_RepositionLaysTheItemsOutDownwards()
+    public void RepositionLaysTheItemsOutDownwards()
     {
         Fresh();
         Run("tap /Canvas/Reposition");
@@ -63,7 +63,7 @@ public class SampleTests
     }
 
     [Fact]
-    public void S4_AudioPlayerPlaysByIdAndNameMutesAndSetsVolumes()
+    public void AudioPlayerPlaysByIdAndNameMutesAndSetsVolumes()
     {
         Fresh();
         AudioSource engine = Get<AudioSource>("/Audio/AudioPlayer/Sound/engine");
@@ -100,7 +100,7 @@ public class SampleTests
     static AudioPlayer.AudioSet Set(string clip) => new AudioPlayer.AudioSet { clip = Build.Clip(clip) };
 
     [Fact]
-    public void S5_SoundManagerChannelsPlayByIdSoundOffAndDrop()
+    public void SoundManagerChannelsPlayByIdSoundOffAndDrop()
     {
         Fresh();
         IceSoundManager m = Get<IceSoundManager>("/Audio/SoundManager");
@@ -126,7 +126,7 @@ public class SampleTests
     }
 
     [Fact]
-    public void S6_MotionComponentsMoveOnTheirOwn()
+    public void MotionComponentsMoveOnTheirOwn()
     {
         Fresh();
         Transform balloon = Go("/Motion/AutoBalloon").transform, spring = Go("/Motion/AutoSpring").transform;
@@ -152,7 +152,7 @@ public class SampleTests
     }
 
     [Fact]
-    public void S6_PointerDrivesZoomBoardAndDragRotate()
+    public void PointerDrivesZoomBoardAndDragRotate()
     {
         Fresh();
         Transform cam = Camera.main.transform, board = Go("/Motion/ElasticRotateBoard").transform;
@@ -173,7 +173,7 @@ public class SampleTests
     }
 
     [Fact]
-    public void S7_DisplayComponentsApplyTheirSettings()
+    public void DisplayComponentsApplyTheirSettings()
     {
         Fresh();
         Material strip = Get<Renderer>("/Display/AnimateTexture").sharedMaterial;
@@ -205,7 +205,7 @@ public class SampleTests
     }
 
     [Fact]
-    public void S8_CoinEffectRisesThenGoesBackToThePool()
+    public void CoinEffectRisesThenGoesBackToThePool()
     {
         Fresh();
         Effects.Show(Effects.E_COIN, new Vector3(1, 0, 0));
@@ -218,7 +218,7 @@ public class SampleTests
     }
 
     [Fact]
-    public void S9_TouchLineStrokeMakesSegmentsAndAPolygon()
+    public void TouchLineStrokeMakesSegmentsAndAPolygon()
     {
         Fresh();
         var line = new TouchLine();
@@ -247,7 +247,7 @@ public class SampleTests
     }
 
     [Fact]
-    public void S10_FrameworkInvokesFindsMessagesAndLoads()
+    public void FrameworkInvokesFindsMessagesAndLoads()
     {
         Fresh();
         Assert.Single(IceBehaviour.FindObjectsOfInterface<IItemLayer>());
@@ -414,7 +414,7 @@ public class SampleTests
     }
 
     [Fact]
-    public void S10_ImageDownloadCachesByMd5AndLoadsLocally()
+    public void ImageDownloadCachesByMd5AndLoadsLocally()
     {
         Fresh();
         var got = new List<(string, Texture)>();
@@ -444,7 +444,7 @@ public class SampleTests
     }
 
     [Fact]
-    public void S10_LocalDBKeepsItsFlags()
+    public void LocalDBKeepsItsFlags()
     {
         World.Fresh();
         Assert.True(LocalDB.getFirstOpen());

@@ -1,4 +1,4 @@
-// The turret demo (T1..T7): one test per job through the example's scenes, then the rules the turret rests on.
+// The turret demo: one test per feature through the example's scenes, then the rules the turret rests on.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -47,7 +47,7 @@ public class TurretTests
     }
 
     [Fact]
-    public void T1_MenuTurretAimsUnderTheMouseFiresAndTheButtonsLoadTheDemos()
+    public void MenuTurretAimsUnderTheMouseFiresAndTheButtonsLoadTheDemos()
     {
         World.Fresh("turret");
         LSTurret t = Turret("/Turret");
@@ -74,7 +74,7 @@ public class TurretTests
     }
 
     [Fact]
-    public void T2_GunTurretKillsTheNearestInvadersWhoShootBackAndTheMissileTurretFiresSalvos()
+    public void GunTurretKillsTheNearestInvadersWhoShootBackAndTheMissileTurretFiresSalvos()
     {
         World.Fresh("turret");
         Run("gui All turrets demo", "gui Spawn turret enemies guns", "gui Spawn turret enemies missile");
@@ -96,7 +96,7 @@ public class TurretTests
     }
 
     [Fact]
-    public void T3_PanelWritesIntoBothTurretsHealsAndReloadsWithinCapsAndPaintsZeroRed()
+    public void PanelWritesIntoBothTurretsHealsAndReloadsWithinCapsAndPaintsZeroRed()
     {
         World.Fresh("turret");
         Run("gui All turrets demo", "gui Activated Radar #2", "gui Alternate shooting", "gui Yaw speed=120",
@@ -120,7 +120,7 @@ public class TurretTests
     }
 
     [Fact]
-    public void T4_TurretAndInvaderNotificationsLogWhatTheyGetAndTheButtonsWork()
+    public void TurretAndInvaderNotificationsLogWhatTheyGetAndTheButtonsWork()
     {
         World.Fresh("turret");
         Run("gui All turrets demo", "frames 1");
@@ -157,7 +157,7 @@ public class TurretTests
     class Burn : MonoBehaviour { public float taken; void On_HitByTurret(LSHit hit) { taken += hit.power; } }
 
     [Fact]
-    public void T5_PlatformsGoOutAndBackAndSpinnersTurnPastTheLoggingTurret()
+    public void PlatformsGoOutAndBackAndSpinnersTurnPastTheLoggingTurret()
     {
         World.Fresh("turret");
         Run("gui Events demo");
@@ -183,7 +183,7 @@ public class TurretTests
     }
 
     [Fact]
-    public void T6_BeamBurnsTheTargetUpToWhatItHitsAndLineOfSightDropsItBehindTheWall()
+    public void BeamBurnsTheTargetUpToWhatItHitsAndLineOfSightDropsItBehindTheWall()
     {
         World.Fresh("turret");
         Run("gui Line of sight demo", "wait 0.5");
@@ -206,7 +206,7 @@ public class TurretTests
     }
 
     [Fact]
-    public void T7_PlayerPointFollowsTheMouseFiresAndTenEnemiesComeBackWhenAllAreDead()
+    public void PlayerPointFollowsTheMouseFiresAndTenEnemiesComeBackWhenAllAreDead()
     {
         World.Fresh("turret");
         Run("gui Manual control Demo", "mouse 900 500", "hold Space", "wait 0.6");
