@@ -648,11 +648,11 @@ public class Game : MonoBehaviour {
 		}
 		ui.score = (int)Global.m_score;
 		
-		float temp = Global.m_distance / Global.instance.randomNpcTurnDis;
+		float turnsDue = Global.m_distance / Global.instance.randomNpcTurnDis;
 		// The counter only advances when Car.randomNpcTurn returns true, so a failed turn is tried
 		// again on the next frame.
-		if((int)temp > randomNpcTurnCount && Car.randomNpcTurn()) {
-			randomNpcTurnCount = (int)temp;
+		if((int)turnsDue > randomNpcTurnCount && Car.randomNpcTurn()) {
+			randomNpcTurnCount = (int)turnsDue;
 		}
 		
 		// Fuel drains per second. For example, maxFuel 100 at fuelConsume 5 is empty after 20 s,

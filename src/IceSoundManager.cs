@@ -343,8 +343,8 @@ public class IceSoundManager : MonoBehaviour {
         string name=string.Format(PATTERN_NAME,channel);
 		audioPlayers.TryGetValue(channel, out player);
 		if(player == null){
-			Transform tmp = transform.Find(name);
-			if(tmp == null){
+			Transform playerTrans = transform.Find(name);
+			if(playerTrans == null){
 				if(autoCreate){
 					GameObject newPlayer=new GameObject(name);
 					newPlayer.SetActiveRecursively(true);
@@ -353,7 +353,7 @@ public class IceSoundManager : MonoBehaviour {
 					player = newPlayer.AddComponent<IceAudio>();
 				}
 			}else{
-				player = tmp.GetComponent<IceAudio>();
+				player = playerTrans.GetComponent<IceAudio>();
 			}
 			// A null result is cached too. The null check above treats it as missing, so the next
 			// call searches again.
