@@ -19,7 +19,7 @@ public class FreeDlg:BasePopupUI {
 		case "WatchBtn":
 			Global.getFreeCoin (delegate(int gold) {
 				if(gold > 0){
-					LocalDB.gold += 500;
+					LocalDB.gold += Global.WATCH_VIDEO_GOLD;
 					LocalDB.save ();
 					SelectCarDlg.Instance.RefreshGold ();
 				}
@@ -28,7 +28,7 @@ public class FreeDlg:BasePopupUI {
 			break;
 		case "RateBtn":
 			RiseSdk.Instance.Rate ();
-			LocalDB.gold += 3000;
+			LocalDB.gold += Global.RATE_GAME_GOLD;
 			LocalDB.updateGameRated (true);
 			LocalDB.save ();
 			SelectCarDlg.Instance.RefreshGold ();
